@@ -1,0 +1,108 @@
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// A handle on one finger joint of the avatar, shown while gestures are edited. It follows the
+/// joint, and dragging it changes the matching muscle of the gesture being edited.
+/// </summary>
+public class RotateGizmo : MonoBehaviour, IDragHandler
+{
+    public HumanBodyBones bodyBone;
+
+    /// <summary>
+    /// The joint's degree of freedom as in Unity's humanoid muscles: 1 the spread (about y), 2 the
+    /// stretch (about z). Only proximal joints have a spread.
+    /// </summary>
+    public int dof = 2;
+
+    /// <summary>
+    /// Muscle change per pixel dragged.
+    /// </summary>
+    public float rate = 0.005f;
+
+    /// <summary>
+    /// Finger bones of one hand in gesture order: thumb to little finger, proximal to distal.
+    /// </summary>
+    private static readonly HumanBodyBones[] leftFingerBones =
+    {
+        HumanBodyBones.LeftThumbProximal, HumanBodyBones.LeftThumbIntermediate, HumanBodyBones.LeftThumbDistal,
+        HumanBodyBones.LeftIndexProximal, HumanBodyBones.LeftIndexIntermediate, HumanBodyBones.LeftIndexDistal,
+        HumanBodyBones.LeftMiddleProximal, HumanBodyBones.LeftMiddleIntermediate, HumanBodyBones.LeftMiddleDistal,
+        HumanBodyBones.LeftRingProximal, HumanBodyBones.LeftRingIntermediate, HumanBodyBones.LeftRingDistal,
+        HumanBodyBones.LeftLittleProximal, HumanBodyBones.LeftLittleIntermediate, HumanBodyBones.LeftLittleDistal
+    };
+
+    private static readonly HumanBodyBones[] rightFingerBones =
+    {
+        HumanBodyBones.RightThumbProximal, HumanBodyBones.RightThumbIntermediate, HumanBodyBones.RightThumbDistal,
+        HumanBodyBones.RightIndexProximal, HumanBodyBones.RightIndexIntermediate, HumanBodyBones.RightIndexDistal,
+        HumanBodyBones.RightMiddleProximal, HumanBodyBones.RightMiddleIntermediate, HumanBodyBones.RightMiddleDistal,
+        HumanBodyBones.RightRingProximal, HumanBodyBones.RightRingIntermediate, HumanBodyBones.RightRingDistal,
+        HumanBodyBones.RightLittleProximal, HumanBodyBones.RightLittleIntermediate, HumanBodyBones.RightLittleDistal
+    };
+
+    private HandPoseManager handPoseManager;
+    private GestureEdit gestureEdit;
+
+    /// <summary>
+    /// Index of this joint's muscle in Gesture.muscles: four per finger, in the order 1 Stretched,
+    /// Spread, 2 Stretched, 3 Stretched. -1 for a bone that is not a finger joint.
+    /// </summary>
+    public int GestureMuscle
+    {
+        get
+        {
+            int joint = Array.IndexOf(leftFingerBones, bodyBone);
+            if (joint == -1)
+                joint = Array.IndexOf(rightFingerBones, bodyBone);
+            if (joint == -1)
+                return -1;
+
+            int finger = joint / 3;
+            int phalanx = joint % 3;
+            if (phalanx == 0)
+                return finger * 4 + (dof == 1 ? 1 : 0);
+            return finger * 4 + phalanx + 1;
+        }
+    }
+
+    void Start()
+    {
+        handPoseManager = FindObjectOfType<HandPoseManager>();
+    }
+
+    /// <summary>
+    /// Runs after animation and the hand pose, so the handle sits on the joint as drawn.
+    /// </summary>
+    void LateUpdate()
+    {
+        if (handPoseManager == null)
+            return;
+
+        Transform bone = handPoseManager.GetBone(bodyBone);
+        if (bone != null)
+        {
+            transform.position = bone.position;
+            transform.rotation = bone.rotation;
+        }
+    }
+
+    /// <summary>
+    /// A spread follows horizontal mouse motion and a stretch vertical motion; muscle values stay
+    /// within -1 to 1.
+    /// </summary>
+    public void OnDrag(PointerEventData eventData)
+    {
+        if (gestureEdit == null)
+            gestureEdit = FindObjectOfType<GestureEdit>();
+
+        int muscle = GestureMuscle;
+        if (gestureEdit == null || muscle == -1)
+            return;
+
+        float amount = dof == 1 ? eventData.delta.x : eventData.delta.y;
+        float value = Mathf.Clamp(gestureEdit.GetGestureMuscle(muscle) + amount * rate, -1f, 1f);
+        gestureEdit.SetGestureMuscle(muscle, value);
+    }
+}

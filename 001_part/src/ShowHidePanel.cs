@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// A settings panel that menu buttons open and close; it sits on the panel object itself.
+/// ConfigPanel finds every one of them to close them all when the settings menu closes.
+/// </summary>
+public class ShowHidePanel : MonoBehaviour
+{
+    public void Show()
+    {
+        gameObject.SetActive(true);
+    }
+
+    public void Hide()
+    {
+        gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// Opens a closed panel and closes an open one.
+    /// </summary>
+    public void Toggle()
+    {
+        gameObject.SetActive(!gameObject.activeSelf);
+    }
+}

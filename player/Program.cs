@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+
+namespace Player
+{
+    /// <summary>
+    /// The start: `Player [--data DIR] AVATAR`. Loads the main scene on the avatar, then reads one
+    /// command a line from standard input until `quit` goes through or the input ends.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "VRAvatarPlayer");
+            string avatar = null;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+                else avatar = args[i];
+            }
+            if (avatar == null)
+            {
+                Console.Error.WriteLine("usage: Player [--data DIR] AVATAR");
+                return 2;
+            }
+            var host = new Host(data, Console.WriteLine);
+            host.Start(avatar);
+            string line;
+            while (!host.Quit && (line = Console.In.ReadLine()) != null)
+            {
+                host.Command(line);
+            }
+            host.Stop();
+            return 0;
+        }
+    }
+}
