@@ -42,19 +42,31 @@ public class LoadAvatar : MonoBehaviour
             }
         }
 
-        if (Path.GetExtension(avatarFilePath).ToLower() == ".vrm")
+        try
         {
-            // VRM
-            result = LoadVRM();
+            if (Path.GetExtension(avatarFilePath).ToLower() == ".vrm")
+            {
+                // VRM
+                result = LoadVRM();
+            }
+            else
+            {
+                // AssetBundle
+                result = LoadBundle();
+            }
         }
-        else
+        catch (Exception e)
         {
-            // AssetBundle
-            result = LoadBundle();
+            // A file that can't be read or imported counts as a failed load.
+            Debug.LogException(e);
         }
 
         // A true result means loading failed, so the app returns to the Startup scene.
-        if (result) SceneManager.LoadScene("Startup");
+        if (result)
+        {
+            SceneManager.LoadScene("Startup");
+            return;
+        }
 
 
         var smr = avatarIk.GetComponentsInChildren<SkinnedMeshRenderer>();

@@ -1,7 +1,5 @@
-// Stand-in for Oculus LipSync's OVRLipSyncMicInput: while enabled, records selectedDevice (the
-// default device when empty) with Microphone.Start into a looping 1 s clip and plays it on its
-// AudioSource, at micInputVolume percent; a changed selectedDevice restarts it, disabling stops it
-// and gives the AudioSource back its earlier clip and volume.
+// Stand-in for Oculus LipSync's OVRLipSyncMicInput: while enabled, plays selectedDevice's recording
+// (a looping 1 s clip) on its AudioSource at micInputVolume percent; stopping restores the source.
 using UnityEngine;
 
 [RequireComponent(typeof(AudioSource))]
@@ -10,7 +8,6 @@ public class OVRLipSyncMicInput : MonoBehaviour
     const int MicFrequency = 48000;
 
     public string selectedDevice;
-    [Range(0f, 100f)]
     public float micInputVolume = 100f;
 
     AudioSource audioSource;
@@ -23,10 +20,7 @@ public class OVRLipSyncMicInput : MonoBehaviour
     void Awake()
     {
         audioSource = GetComponent<AudioSource>();
-        if (string.IsNullOrEmpty(selectedDevice) && Microphone.devices.Length > 0)
-        {
-            selectedDevice = Microphone.devices[0];
-        }
+        if (string.IsNullOrEmpty(selectedDevice) && Microphone.devices.Length > 0) selectedDevice = Microphone.devices[0];
     }
 
     void OnEnable()
@@ -41,14 +35,8 @@ public class OVRLipSyncMicInput : MonoBehaviour
 
     void Update()
     {
-        if (selectedDevice != attemptedDevice)
-        {
-            StartMicrophone();
-        }
-        if (micClip != null && audioSource.clip == micClip)
-        {
-            audioSource.volume = micInputVolume / 100f;
-        }
+        if (selectedDevice != attemptedDevice) StartMicrophone();
+        if (micClip != null && audioSource.clip == micClip) audioSource.volume = micInputVolume / 100f;
     }
 
     public void StartMicrophone()
@@ -56,7 +44,6 @@ public class OVRLipSyncMicInput : MonoBehaviour
         if (audioSource == null) audioSource = GetComponent<AudioSource>();
         StopMicrophone();
         attemptedDevice = selectedDevice;
-        // With no device connected there is nothing to record.
         if (Microphone.devices.Length == 0) return;
         var clip = Microphone.Start(selectedDevice, true, 1, MicFrequency);
         if (clip == null) return;

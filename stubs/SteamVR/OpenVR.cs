@@ -1,6 +1,5 @@
-// Stand-in for the OpenVR runtime API (OpenVR.System): a simulated runtime holding up to 64 devices by
-// index, each with a class, a serial number and a pose. The host connects or moves a device with
-// OpenVR.SimulateDevice; the first connection fires SteamVR_Events.DeviceConnected(index, true).
+// Stand-in for the OpenVR runtime API (OpenVR.System): up to 64 simulated devices that the host
+// connects or moves with SimulateDevice; the first connection fires SteamVR_Events.DeviceConnected.
 using System.Text;
 using UnityEngine;
 
@@ -12,36 +11,26 @@ namespace Valve.VR
         HMD = 1,
         Controller = 2,
         GenericTracker = 3,
-        TrackingReference = 4,
-        DisplayRedirect = 5,
+        TrackingReference = 4
     }
 
     public enum ETrackedDeviceProperty
     {
-        Prop_Invalid = 0,
-        Prop_SerialNumber_String = 1002,
-        Prop_RenderModelName_String = 1003,
+        Prop_SerialNumber_String = 1002
     }
 
     public enum ETrackedPropertyError
     {
         TrackedProp_Success = 0,
-        TrackedProp_WrongDataType = 1,
-        TrackedProp_WrongDeviceClass = 2,
         TrackedProp_BufferTooSmall = 3,
         TrackedProp_UnknownProperty = 4,
         TrackedProp_InvalidDevice = 5,
-        TrackedProp_CouldNotContactServer = 6,
-        TrackedProp_ValueNotProvidedByDevice = 7,
-        TrackedProp_StringExceedsMaximumLength = 8,
-        TrackedProp_NotYetAvailable = 9,
+        TrackedProp_ValueNotProvidedByDevice = 7
     }
 
     public class OpenVR
     {
         public const uint k_unMaxTrackedDeviceCount = 64;
-        public const uint k_unTrackedDeviceIndex_Hmd = 0;
-        public const uint k_unTrackedDeviceIndexInvalid = 0xFFFFFFFF;
 
         internal class Device
         {
@@ -49,70 +38,42 @@ namespace Valve.VR
             public ETrackedDeviceClass deviceClass;
             public string serial;
             public Vector3 position;
-            public Quaternion rotation = Quaternion.identity;
         }
 
         static readonly Device[] devices = new Device[k_unMaxTrackedDeviceCount];
-        static readonly CVRSystem system = new CVRSystem();
 
-        public static CVRSystem System
-        {
-            get { return system; }
-        }
+        public static CVRSystem System { get; } = new CVRSystem();
 
-        /// <summary>Host hook: connects device index (firing DeviceConnected the first time) or moves it.</summary>
         public static void SimulateDevice(uint index, ETrackedDeviceClass deviceClass, string serial, Vector3 position)
-        {
-            Device d = index < k_unMaxTrackedDeviceCount ? devices[index] : null;
-            SimulateDevice(index, deviceClass, serial, position, d != null ? d.rotation : Quaternion.identity);
-        }
-
-        /// <summary>Host hook: as above, with the device's rotation.</summary>
-        public static void SimulateDevice(uint index, ETrackedDeviceClass deviceClass, string serial, Vector3 position, Quaternion rotation)
         {
             if (index >= k_unMaxTrackedDeviceCount)
             {
                 Debug.LogError("OpenVR: device index " + index + " out of range 0.." + (k_unMaxTrackedDeviceCount - 1));
                 return;
             }
-            Device d = devices[index];
-            if (d == null)
-            {
-                d = new Device();
-                devices[index] = d;
-            }
+            Device d = devices[index] ?? (devices[index] = new Device());
             d.deviceClass = deviceClass;
             d.serial = serial;
             d.position = position;
-            d.rotation = rotation;
-            if (!d.connected)
+            if (d.connected) return;
+            d.connected = true;
+            // As the runtime's event pump does, a listener's exception is logged.
+            try
             {
-                d.connected = true;
-                // Dispatched as the runtime's event pump does: a listener's exception is logged.
-                try
-                {
-                    SteamVR_Events.DeviceConnected.Send((int)index, true);
-                }
-                catch (global::System.Exception e)
-                {
-                    Debug.LogException(e);
-                }
+                SteamVR_Events.DeviceConnected.Invoke((int)index, true);
+            }
+            catch (global::System.Exception e)
+            {
+                Debug.LogException(e);
             }
         }
 
-        internal static Device GetDevice(uint index)
+        internal static Device GetDevice(long index)
         {
-            if (index >= k_unMaxTrackedDeviceCount) return null;
-            Device d = devices[index];
+            Device d = index >= 0 && index < k_unMaxTrackedDeviceCount ? devices[index] : null;
             return d != null && d.connected ? d : null;
         }
 
-        internal static Device GetDevice(int index)
-        {
-            return index < 0 ? null : GetDevice((uint)index);
-        }
-
-        /// <summary>The render model the runtime would report for a device of this class.</summary>
         internal static string RenderModelFor(ETrackedDeviceClass deviceClass)
         {
             switch (deviceClass)
@@ -126,28 +87,15 @@ namespace Valve.VR
         }
     }
 
-    /// <summary>The IVRSystem interface over the simulated devices.</summary>
     public class CVRSystem
     {
-        internal CVRSystem()
-        {
-        }
-
-        public bool IsTrackedDeviceConnected(uint unDeviceIndex)
-        {
-            return OpenVR.GetDevice(unDeviceIndex) != null;
-        }
-
         public ETrackedDeviceClass GetTrackedDeviceClass(uint unDeviceIndex)
         {
             OpenVR.Device d = OpenVR.GetDevice(unDeviceIndex);
             return d != null ? d.deviceClass : ETrackedDeviceClass.Invalid;
         }
 
-        /// <summary>
-        /// Returns the buffer size the value needs, terminator included, and copies the value into
-        /// pchValue when unBufferSize is large enough; 0 when the device or value is missing.
-        /// </summary>
+        // Returns the size the value needs with its terminator (0 if missing), copying it if it fits.
         public uint GetStringTrackedDeviceProperty(uint unDeviceIndex, ETrackedDeviceProperty prop, StringBuilder pchValue, uint unBufferSize, ref ETrackedPropertyError pError)
         {
             OpenVR.Device d = OpenVR.GetDevice(unDeviceIndex);
@@ -156,32 +104,23 @@ namespace Valve.VR
                 pError = ETrackedPropertyError.TrackedProp_InvalidDevice;
                 return 0;
             }
-            string value;
-            switch (prop)
+            if (prop != ETrackedDeviceProperty.Prop_SerialNumber_String)
             {
-                case ETrackedDeviceProperty.Prop_SerialNumber_String:
-                    value = d.serial;
-                    break;
-                case ETrackedDeviceProperty.Prop_RenderModelName_String:
-                    value = OpenVR.RenderModelFor(d.deviceClass);
-                    break;
-                default:
-                    pError = ETrackedPropertyError.TrackedProp_UnknownProperty;
-                    return 0;
+                pError = ETrackedPropertyError.TrackedProp_UnknownProperty;
+                return 0;
             }
-            if (value == null)
+            if (d.serial == null)
             {
                 pError = ETrackedPropertyError.TrackedProp_ValueNotProvidedByDevice;
                 return 0;
             }
-            uint needed = (uint)Encoding.UTF8.GetByteCount(value) + 1;
+            uint needed = (uint)Encoding.UTF8.GetByteCount(d.serial) + 1;
             if (pchValue == null || unBufferSize < needed)
             {
                 pError = ETrackedPropertyError.TrackedProp_BufferTooSmall;
                 return needed;
             }
-            pchValue.Clear();
-            pchValue.Append(value);
+            pchValue.Clear().Append(d.serial);
             pError = ETrackedPropertyError.TrackedProp_Success;
             return needed;
         }

@@ -1,5 +1,4 @@
-// Stand-in for SteamVR's SteamVR_Overlay: the overlay's settings as plain data (scale in metres,
-// alpha, the device index it follows or -1, shown while enabled); nothing is drawn.
+// Stand-in for SteamVR's SteamVR_Overlay: its settings as plain data; nothing is drawn.
 using UnityEngine;
 
 namespace Valve.VR

@@ -1,6 +1,5 @@
-// Stand-in for SteamVR's SteamVR_RenderModel: shows the runtime's model for its device as a child
-// object named after the model (renderModelName) and fires SteamVR_Events.RenderModelLoaded(this, ok)
-// when the model changes. The index comes from SetDeviceIndex or from a SteamVR_TrackedObject above it.
+// Stand-in for SteamVR's SteamVR_RenderModel: shows its device's model as a child named renderModelName
+// and fires RenderModelLoaded on a change; the index comes from SetDeviceIndex or a tracked object above.
 using UnityEngine;
 
 namespace Valve.VR
@@ -8,7 +7,6 @@ namespace Valve.VR
     public class SteamVR_RenderModel : MonoBehaviour
     {
         public SteamVR_TrackedObject.EIndex index = SteamVR_TrackedObject.EIndex.None;
-
         public string renderModelName;
 
         public void SetDeviceIndex(int index)
@@ -20,22 +18,17 @@ namespace Valve.VR
 
         void OnEnable()
         {
-            SteamVR_Events.DeviceConnected.Listen(OnDeviceConnected);
-            FollowTrackedObject();
+            SteamVR_Events.DeviceConnected.AddListener(OnDeviceConnected);
+            Update();
             if (!ModelMatches()) LoadModel();
         }
 
         void OnDisable()
         {
-            SteamVR_Events.DeviceConnected.Remove(OnDeviceConnected);
+            SteamVR_Events.DeviceConnected.RemoveListener(OnDeviceConnected);
         }
 
         void Update()
-        {
-            FollowTrackedObject();
-        }
-
-        void FollowTrackedObject()
         {
             var tracked = GetComponentInParent<SteamVR_TrackedObject>();
             if (tracked != null && tracked.index != index) SetDeviceIndex((int)tracked.index);
@@ -68,15 +61,13 @@ namespace Valve.VR
             string wanted = WantedModel();
             Transform old = ModelChild();
             if (old != null) DestroyImmediate(old.gameObject);
-
             if (wanted == null)
             {
                 bool hadModel = renderModelName != null;
                 renderModelName = null;
-                if (hadModel) SteamVR_Events.RenderModelLoaded.Send(this, false);
+                if (hadModel) SteamVR_Events.RenderModelLoaded.Invoke(this, false);
                 return;
             }
-
             var model = new GameObject(wanted);
             model.AddComponent<MeshRenderer>();
             model.transform.SetParent(transform, false);
@@ -85,7 +76,7 @@ namespace Valve.VR
             model.transform.localScale = Vector3.one;
             model.layer = gameObject.layer;
             renderModelName = wanted;
-            SteamVR_Events.RenderModelLoaded.Send(this, true);
+            SteamVR_Events.RenderModelLoaded.Invoke(this, true);
         }
     }
 }

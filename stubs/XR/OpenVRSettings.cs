@@ -1,11 +1,8 @@
-// Stand-in for Unity's OpenVR XR plugin settings and loader: OpenVRSettings holds the values the
-// game fills in before starting XR (initialisation type, stereo mode, mirror view, app key, action
-// manifest path); OpenVRLoader records whether it is initialised and running. No native plugin.
+// Stand-in for Unity's OpenVR XR plugin settings: the values the game fills in before starting XR.
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
-using UnityEngine.XR.Management;
 
 namespace Unity.XR.OpenVR
 {
@@ -13,22 +10,18 @@ namespace Unity.XR.OpenVR
     {
         public enum StereoRenderingModes
         {
-            MultiPass = 0,
-            SinglePassInstanced = 1,
+            SinglePassInstanced = 1
         }
 
         public enum InitializationTypes
         {
             Scene = 1,
-            Overlay = 2,
+            Overlay = 2
         }
 
         public enum MirrorViewModes
         {
-            None = 0,
-            Left,
-            Right,
-            OpenVR,
+            Right = 2
         }
 
         static OpenVRSettings s_Settings;
@@ -39,66 +32,28 @@ namespace Unity.XR.OpenVR
         public string EditorAppKey;
         public string ActionManifestFileRelativeFilePath;
 
-        public static OpenVRSettings GetSettings(bool create = true)
+        public static OpenVRSettings GetSettings(bool create)
         {
             if (s_Settings == null && create) s_Settings = CreateInstance<OpenVRSettings>();
             return s_Settings;
         }
 
-        /// <summary>A key unique to this application: its product name and a hash of its data path.</summary>
         public string GenerateEditorAppKey()
         {
-            string product = Application.productName ?? "";
             var name = new StringBuilder();
-            foreach (char c in product.ToLowerInvariant())
+            foreach (char c in (Application.productName ?? "").ToLowerInvariant())
             {
                 if (char.IsLetterOrDigit(c)) name.Append(c);
             }
-            byte[] hash;
-            using (SHA1 sha = SHA1.Create())
-            {
-                hash = sha.ComputeHash(Encoding.UTF8.GetBytes(Application.dataPath ?? ""));
-            }
+            byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(Application.dataPath ?? ""));
             var hex = new StringBuilder();
             for (int i = 0; i < 8; i++) hex.Append(hash[i].ToString("x2"));
             return "application.generated.unity." + name + "." + hex + ".exe";
         }
 
-        /// <summary>The action manifest's path relative to the application's folder.</summary>
         public void InitializeActionManifestFileRelativeFilePath()
         {
             ActionManifestFileRelativeFilePath = Path.Combine("StreamingAssets", "SteamVR", "actions.json").Replace('\\', '/');
-        }
-    }
-
-    public class OpenVRLoader : XRLoader
-    {
-        public bool initialized { get; private set; }
-        public bool running { get; private set; }
-
-        public override bool Initialize()
-        {
-            initialized = true;
-            return true;
-        }
-
-        public override bool Start()
-        {
-            running = initialized;
-            return running;
-        }
-
-        public override bool Stop()
-        {
-            running = false;
-            return true;
-        }
-
-        public override bool Deinitialize()
-        {
-            running = false;
-            initialized = false;
-            return true;
         }
     }
 }

@@ -1,5 +1,4 @@
-// Stand-in for the SteamVR Interaction System's LinearMapping: a value in 0..1 shared between a drive
-// and the scripts that read it.
+// Stand-in for the SteamVR Interaction System's LinearMapping: a value in 0..1.
 using UnityEngine;
 
 namespace Valve.VR.InteractionSystem

@@ -1,51 +1,45 @@
-// Stand-in for UniVRM's Blinker: while enabled, blinks through the proxy's Blink preset in game time:
-// open for Interval seconds, closing over CloseSeconds, closed for ClosingTime, opening over
-// OpeningSeconds, then again. Disabling it opens the eyes.
+// Stand-in for UniVRM's Blinker.
 using UnityEngine;
 
-namespace VRM
+namespace VRM;
+
+public class Blinker : MonoBehaviour
 {
-    public class Blinker : MonoBehaviour
+    public VRMBlendShapeProxy BlendShapes;
+    public float Interval = 5f;
+    public float CloseSeconds = 0.1f;
+    public float ClosingTime = 0.06f;
+    public float OpeningSeconds = 0.03f;
+
+    float time, lastValue;
+
+    void OnEnable()
     {
-        public VRMBlendShapeProxy BlendShapes;
-        public float Interval = 5f;
-        public float CloseSeconds = 0.1f;
-        public float ClosingTime = 0.06f;
-        public float OpeningSeconds = 0.03f;
+        time = 0f;
+        if (BlendShapes == null) BlendShapes = GetComponent<VRMBlendShapeProxy>();
+    }
 
-        float time;
-        float lastValue;
+    // Open for Interval, closing over CloseSeconds, closed for ClosingTime, opening over OpeningSeconds.
+    void Update()
+    {
+        time += Time.deltaTime;
+        float cycle = Interval + CloseSeconds + ClosingTime + OpeningSeconds;
+        if (cycle > 0f && time >= cycle) time %= cycle;
+        float t = time - Interval, value;
+        if (t < 0f) value = 0f;
+        else if (t < CloseSeconds) value = t / CloseSeconds;
+        else if ((t -= CloseSeconds) < ClosingTime) value = 1f;
+        else if ((t -= ClosingTime) < OpeningSeconds) value = 1f - t / OpeningSeconds;
+        else value = 0f;
+        Write(value);
+    }
 
-        void OnEnable()
-        {
-            time = 0f;
-            if (BlendShapes == null) BlendShapes = GetComponent<VRMBlendShapeProxy>();
-        }
+    void OnDisable() => Write(0f);
 
-        void Update()
-        {
-            time += Time.deltaTime;
-            float cycle = Interval + CloseSeconds + ClosingTime + OpeningSeconds;
-            if (cycle > 0f && time >= cycle) time %= cycle;
-            float t = time - Interval, value;
-            if (t < 0f) value = 0f;
-            else if (t < CloseSeconds) value = t / CloseSeconds;
-            else if ((t -= CloseSeconds) < ClosingTime) value = 1f;
-            else if ((t -= ClosingTime) < OpeningSeconds) value = 1f - t / OpeningSeconds;
-            else value = 0f;
-            Write(value);
-        }
-
-        void OnDisable()
-        {
-            Write(0f);
-        }
-
-        void Write(float value)
-        {
-            if (value == lastValue || BlendShapes == null) return;
-            lastValue = value;
-            BlendShapes.ImmediatelySetValue(BlendShapeKey.CreateFromPreset(BlendShapePreset.Blink), value);
-        }
+    void Write(float value)
+    {
+        if (value == lastValue || BlendShapes == null) return;
+        lastValue = value;
+        BlendShapes.ImmediatelySetValue(BlendShapeKey.CreateFromPreset(BlendShapePreset.Blink), value);
     }
 }

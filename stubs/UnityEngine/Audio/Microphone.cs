@@ -1,6 +1,5 @@
-// Stand-in for Unity's Microphone: the devices are the ones the player or a test names with
-// AddDevice (each fed from a WAV file); Start returns a mono clip that the device records into in
-// game time (the file's sound, then silence), looping round the clip when asked.
+// Stand-in for Unity's Microphone: devices the host adds with AddDevice, each fed from a WAV file;
+// Start returns a mono clip the device records into in game time (the sound, then silence).
 using System;
 using System.Collections.Generic;
 
@@ -11,9 +10,9 @@ namespace UnityEngine
         sealed class Recording
         {
             public AudioClip clip;
-            public float[] source;      // the device's sound, mono, at the clip's frequency
+            public float[] source;
             public double startTime;
-            public long written;        // frames recorded since Start
+            public long written;
             public bool loop;
             public bool active;
 
@@ -30,10 +29,7 @@ namespace UnityEngine
                 }
                 // Past a whole clip's worth, only the last lap is still in the buffer.
                 if (target - written > length) written = target - length;
-                for (long n = written; n < target; n++)
-                {
-                    buffer[n % length] = n < source.Length ? source[n] : 0f;
-                }
+                for (long n = written; n < target; n++) buffer[n % length] = n < source.Length ? source[n] : 0f;
                 written = target;
             }
         }
@@ -43,26 +39,15 @@ namespace UnityEngine
 
         public static string[] devices
         {
-            get
-            {
-                var names = new string[deviceFiles.Count];
-                for (int i = 0; i < names.Length; i++) names[i] = deviceFiles[i].Key;
-                return names;
-            }
+            get { return deviceFiles.ConvertAll(d => d.Key).ToArray(); }
         }
 
-        /// <summary>Not Unity: connects a device whose sound is this WAV file (null or "" for silence).</summary>
+        // Not Unity: a null or empty path is silence.
         public static void AddDevice(string name, string wavPath)
-        {
-            RemoveDevice(name);
-            deviceFiles.Add(new KeyValuePair<string, string>(name, wavPath));
-        }
-
-        /// <summary>Not Unity: disconnects a device (its recording ends).</summary>
-        public static void RemoveDevice(string name)
         {
             End(name);
             deviceFiles.RemoveAll(d => d.Key == name);
+            deviceFiles.Add(new KeyValuePair<string, string>(name, wavPath));
         }
 
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
@@ -113,26 +98,6 @@ namespace UnityEngine
             recordings.Remove(device);
         }
 
-        public static bool IsRecording(string deviceName)
-        {
-            Recording rec;
-            string device = Resolve(deviceName);
-            if (device == null || !recordings.TryGetValue(device, out rec)) return false;
-            rec.CatchUp();
-            return rec.active;
-        }
-
-        /// <summary>Where the device writes next, in frames of its clip.</summary>
-        public static int GetPosition(string deviceName)
-        {
-            Recording rec;
-            string device = Resolve(deviceName);
-            if (device == null || !recordings.TryGetValue(device, out rec)) return 0;
-            rec.CatchUp();
-            if (!rec.active) return 0;
-            return (int)(rec.written % rec.clip.samples);
-        }
-
         // null or "" is the default device, the first one.
         static string Resolve(string deviceName)
         {
@@ -140,7 +105,6 @@ namespace UnityEngine
             return deviceFiles.Exists(d => d.Key == deviceName) ? deviceName : null;
         }
 
-        // Mixes the channels down and resamples linearly to the recording frequency.
         static float[] MonoAt(DecodedAudio audio, int frequency)
         {
             int ch = audio.Channels;

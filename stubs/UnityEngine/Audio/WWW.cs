@@ -1,6 +1,5 @@
-// Stand-in for Unity's WWW for "file://" URLs: reads the file (error set when it cannot), is a
-// yield instruction that waits until done, and GetAudioClip decodes WAV or OGG for real; a file that
-// does not decode gives a clip whose loadState is Failed.
+// Stand-in for Unity's WWW for "file://" URLs: a yield instruction done at once; GetAudioClip decodes
+// WAV or OGG, a file that cannot be read or decoded gives a clip whose loadState is Failed.
 using System;
 using System.IO;
 
@@ -9,9 +8,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction
     {
         readonly string path;
-        byte[] bytes;
-        string failure;
-        bool done;
+        readonly byte[] bytes;
         AudioClip audioClip;
 
         public WWW(string url)
@@ -19,45 +16,21 @@ namespace UnityEngine
             path = LocalPath(url);
             try
             {
-                if (path == null) throw new IOException("only file:// URLs can be read");
-                bytes = File.ReadAllBytes(path);
+                if (path != null) bytes = File.ReadAllBytes(path);
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                failure = "Cannot read " + url + ": " + e.Message;
             }
-            done = true;
         }
 
-        public bool isDone
-        {
-            get { return done; }
-        }
-
-        public string error
-        {
-            get { return failure; }
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !done; }
-        }
+        public override bool keepWaiting { get { return false; } }
 
         public AudioClip GetAudioClip(bool threeD, bool stream)
         {
-            return GetAudioClip(threeD, stream, AudioType.UNKNOWN);
-        }
-
-        public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType)
-        {
             if (audioClip != null) return audioClip;
             string name = path != null ? Path.GetFileNameWithoutExtension(path) : "";
-            if (audioType == AudioType.UNKNOWN && path != null) audioType = AudioFileDecoder.TypeFromExtension(path);
-            var decoded = bytes != null ? AudioFileDecoder.Decode(bytes, audioType) : null;
-            audioClip = decoded != null
-                ? AudioClip.FromSamples(name, decoded.Samples, decoded.Channels, decoded.SampleRate)
-                : AudioClip.Failed(name);
+            var decoded = AudioFileDecoder.Decode(bytes, path);
+            audioClip = decoded != null ? AudioClip.FromSamples(name, decoded.Samples, decoded.Channels, decoded.SampleRate) : AudioClip.Failed(name);
             return audioClip;
         }
 

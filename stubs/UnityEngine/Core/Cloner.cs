@@ -10,7 +10,7 @@ namespace UnityEngine.Internal
 {
     internal static class Cloner
     {
-        internal static Object Clone(Object original, Transform parent, bool worldPose, Vector3 position, Quaternion rotation, bool instantiateInWorldSpace)
+        internal static Object Clone(Object original, Transform parent, bool worldPose, Vector3 position, Quaternion rotation)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is ScriptableObject so)
@@ -36,11 +36,6 @@ namespace UnityEngine.Internal
             {
                 clone.transform.position = position;
                 clone.transform.rotation = rotation;
-            }
-            else if (instantiateInWorldSpace)
-            {
-                clone.transform.position = source.transform.position;
-                clone.transform.rotation = source.transform.rotation;
             }
             clone.activeSelfField = source.activeSelf;
             if (clone.activeInHierarchy) Engine.Activate(clone);

@@ -20,21 +20,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            seconds = time;
-        }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
     {
     }
 
@@ -72,28 +58,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
-    }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; } = true;
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -120,14 +84,10 @@ namespace UnityEngine
                     return true;
                 case WaitForSeconds _:
                     return Time.time >= resumeAt - 1e-5f;
-                case WaitForSecondsRealtime _:
-                    return Time.unscaledTime >= resumeAt - 1e-5f;
                 case CustomYieldInstruction c:
                     return !c.keepWaiting;
                 case Coroutine other:
                     return other.done;
-                case AsyncOperation op:
-                    return op.isDone;
                 default:
                     return true;
             }
@@ -166,11 +126,6 @@ namespace UnityEngine
                 if (current is WaitForSeconds w)
                 {
                     resumeAt = Time.time + w.seconds;
-                    resumeFrame = Time.frameCount;
-                }
-                if (current is WaitForSecondsRealtime wr)
-                {
-                    resumeAt = Time.unscaledTime + wr.seconds;
                     resumeFrame = Time.frameCount;
                 }
                 if (current is WaitForEndOfFrame) resumeFrame = Time.frameCount;

@@ -241,7 +241,7 @@ namespace UnityEngine.Internal
         {
             foreach (var r in roots.ToArray())
             {
-                if (!r.dontDestroyOnLoad) DestroyNow(r);
+                DestroyNow(r);
             }
             pendingDestroy.Clear();
         }

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfField = true;
-        internal bool dontDestroyOnLoad;
         readonly Transform transformField;
 
         public GameObject() : this("New Game Object")
@@ -121,21 +120,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (var c in components)
-            {
-                if (c.GetType().Name == type && !c.destroyed) return c;
-            }
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -196,17 +180,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = transformField; t != null; t = t.parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                list.AddRange(t.gameObject.GetComponents<T>());
-            }
-            return list.ToArray();
         }
 
         public void SendMessage(string methodName)
@@ -282,20 +255,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (var go in Engine.AllObjects())
-            {
-                if (go.tag == tag && go.activeInHierarchy) list.Add(go);
-            }
-            return list.ToArray();
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

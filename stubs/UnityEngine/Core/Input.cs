@@ -13,15 +13,10 @@ namespace UnityEngine
         static readonly List<Event> guiEvents = new List<Event>();
         static Vector3 mouse, lastMouse, mouseDelta;
         static Vector2 scroll, queuedScroll;
-        static string typed = "", queuedTyped = "";
 
         public static Vector3 mousePosition { get { return mouse; } }
         public static Vector2 mouseScrollDelta { get { return scroll; } }
-        public static string inputString { get { return typed; } }
         public static bool anyKeyDown { get { return down.Count > 0; } }
-        public static bool anyKey { get { return held.Count > 0; } }
-        public static bool mousePresent { get { return true; } }
-
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
@@ -42,20 +37,13 @@ namespace UnityEngine
             }
         }
 
-        public static float GetAxisRaw(string axisName)
-        {
-            return GetAxis(axisName);
-        }
-
         /// <summary>Host input: a key or mouse button (KeyCode.Mouse0..) goes down at the next frame.</summary>
         public static void HostKeyDown(KeyCode key)
         {
             queued.Add(new KeyValuePair<KeyCode, bool>(key, true));
             if (key < KeyCode.Mouse0)
             {
-                char c = key >= KeyCode.A && key <= KeyCode.Z ? (char)('a' + (key - KeyCode.A)) : key >= KeyCode.Alpha0 && key <= KeyCode.Alpha9 ? (char)('0' + (key - KeyCode.Alpha0)) : key == KeyCode.Space ? ' ' : '\0';
-                guiEvents.Add(new Event { type = EventType.KeyDown, keyCode = key, character = c });
-                if (c != '\0') queuedTyped += c;
+                guiEvents.Add(new Event { type = EventType.KeyDown, keyCode = key });
             }
         }
 
@@ -88,7 +76,6 @@ namespace UnityEngine
             guiEvents.Clear();
             mouse = lastMouse = mouseDelta = Vector3.zero;
             scroll = queuedScroll = Vector2.zero;
-            typed = queuedTyped = "";
         }
 
         internal static void BeginFrame()
@@ -109,8 +96,6 @@ namespace UnityEngine
             lastMouse = mouse;
             scroll = queuedScroll;
             queuedScroll = Vector2.zero;
-            typed = queuedTyped;
-            queuedTyped = "";
         }
 
         internal static List<Event> TakeGuiEvents()
@@ -126,7 +111,6 @@ namespace UnityEngine
             up.Clear();
             mouseDelta = Vector3.zero;
             scroll = Vector2.zero;
-            typed = "";
         }
     }
 
@@ -150,26 +134,10 @@ namespace UnityEngine
 
         public EventType type { get; set; }
         public KeyCode keyCode { get; set; }
-        public char character { get; set; }
-        public int button { get; set; }
-        public Vector2 mousePosition { get; set; }
-        public bool shift { get; set; }
-        public bool control { get; set; }
-        public bool alt { get; set; }
 
         public bool isKey
         {
             get { return type == EventType.KeyDown || type == EventType.KeyUp; }
-        }
-
-        public bool isMouse
-        {
-            get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseDrag || type == EventType.MouseMove; }
-        }
-
-        public void Use()
-        {
-            type = EventType.Used;
         }
     }
 }

@@ -45,14 +45,6 @@ namespace UnityEngine
             }
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            using (var doc = JsonDocument.Parse(json))
-            {
-                ReadObject(doc.RootElement, objectToOverwrite);
-            }
-        }
-
         internal static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
             var chain = new List<Type>();

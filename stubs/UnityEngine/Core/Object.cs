@@ -19,13 +19,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().Name + ")";
@@ -80,40 +73,29 @@ namespace UnityEngine
             Engine.DestroyNow(obj);
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.dontDestroyOnLoad = true;
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity, false);
+            return (T)Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Cloner.Clone(original, parent, false, Vector3.zero, Quaternion.identity, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, false, Vector3.zero, Quaternion.identity, instantiateInWorldSpace);
+            return (T)Cloner.Clone(original, parent, false, Vector3.zero, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Cloner.Clone(original, null, true, position, rotation, false);
+            return (T)Cloner.Clone(original, null, true, position, rotation);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            return (T)Cloner.Clone(original, parent, true, position, rotation, false);
+            return (T)Cloner.Clone(original, parent, true, position, rotation);
         }
 
         public static Object Instantiate(Object original)
         {
-            return Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity, false);
+            return Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity);
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -139,19 +121,6 @@ namespace UnityEngine
             }
             return list.ToArray();
         }
-    }
-
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 
     public enum SendMessageOptions

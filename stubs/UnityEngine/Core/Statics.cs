@@ -13,10 +13,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeSinceLevelLoad { get { return time; } }
-
         internal static void Reset()
         {
             time = deltaTime = unscaledTime = unscaledDeltaTime = 0;
@@ -47,12 +43,6 @@ namespace UnityEngine
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Sink("Exception: " + exception); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-
         static string Str(object message)
         {
             return message == null ? "Null" : message.ToString();
@@ -63,14 +53,10 @@ namespace UnityEngine
     {
         public static string persistentDataPath { get; set; } = ".";
         public static string dataPath { get; set; } = ".";
-        public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static string productName { get; set; } = "Player";
-        public static string version { get; set; } = "1.0";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-
         /// <summary>Set once a Quit goes through; the player stops then.</summary>
         public static bool HasQuit { get; private set; }
 
@@ -90,11 +76,6 @@ namespace UnityEngine
             HasQuit = true;
         }
 
-        public static void Quit(int exitCode)
-        {
-            Quit();
-        }
-
         public static void OpenURL(string url)
         {
             Debug.Log("OpenURL " + url);
@@ -109,22 +90,11 @@ namespace UnityEngine
         }
     }
 
-    public enum FullScreenMode
-    {
-        ExclusiveFullScreen = 0,
-        FullScreenWindow = 1,
-        MaximizedWindow = 2,
-        Windowed = 3
-    }
-
     public static class Screen
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
         public static bool fullScreen { get; set; }
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
-        public static float dpi { get { return 96f; } }
-
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
@@ -132,11 +102,6 @@ namespace UnityEngine
             fullScreen = fullscreen;
         }
 
-        public static void SetResolution(int width, int height, FullScreenMode mode)
-        {
-            SetResolution(width, height, mode != FullScreenMode.Windowed);
-            fullScreenMode = mode;
-        }
     }
 
     public enum CursorLockMode
@@ -156,7 +121,6 @@ namespace UnityEngine
     {
         public static int vSyncCount { get; set; } = 1;
         public static int maxQueuedFrames { get; set; } = 2;
-        public static int antiAliasing { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -165,58 +129,9 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
         public RangeAttribute(float min, float max) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TextAreaAttribute : Attribute
-    {
-        public TextAreaAttribute() { }
-        public TextAreaAttribute(int minLines, int maxLines) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SpaceAttribute : Attribute
-    {
-        public SpaceAttribute() { }
-        public SpaceAttribute(float height) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class CreateAssetMenuAttribute : Attribute
-    {
-        public string fileName { get; set; }
-        public string menuName { get; set; }
-        public int order { get; set; }
     }
 
     public enum RuntimeInitializeLoadType

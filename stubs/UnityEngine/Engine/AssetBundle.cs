@@ -1,6 +1,4 @@
-// Stand-in for Unity's AssetBundle. No archive format is read: the player or a test registers a bundle
-// (named assets, e.g. prefabs, and scene paths) for a file path, and LoadFromFile returns it. As in
-// Unity, a bundle already loaded and not unloaded cannot be loaded again.
+// Stand-in for Unity's AssetBundle: LoadFromFile returns the bundle registered for the path, once.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,12 +8,11 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         static readonly Dictionary<string, AssetBundle> registry = new Dictionary<string, AssetBundle>();
-
         readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         readonly string[] scenePaths;
         bool loaded;
 
-        // Not Unity API: a bundle holding these assets (asset path -> asset) and scenes (scene paths).
+        // Not Unity API: a bundle of assets (path -> asset) and scenes.
         public AssetBundle(IDictionary<string, Object> assets, params string[] scenePaths)
         {
             if (assets != null)
@@ -25,7 +22,7 @@ namespace UnityEngine
             this.scenePaths = scenePaths ?? new string[0];
         }
 
-        // Not Unity API: makes LoadFromFile(path) return this bundle; a null bundle removes the entry.
+        // Not Unity API: what LoadFromFile(path) returns (null removes it).
         public static void Register(string path, AssetBundle bundle)
         {
             string key = Path.GetFullPath(path);
@@ -35,8 +32,7 @@ namespace UnityEngine
 
         public static AssetBundle LoadFromFile(string path)
         {
-            AssetBundle bundle;
-            if (string.IsNullOrEmpty(path) || !registry.TryGetValue(Path.GetFullPath(path), out bundle))
+            if (string.IsNullOrEmpty(path) || !registry.TryGetValue(Path.GetFullPath(path), out AssetBundle bundle))
             {
                 Debug.LogError("Unable to open archive file: " + path);
                 return null;
@@ -51,27 +47,11 @@ namespace UnityEngine
             return bundle;
         }
 
-        public bool isStreamedSceneAssetBundle
-        {
-            get { return scenePaths.Length > 0; }
-        }
+        public string[] GetAllAssetNames() => new List<string>(assets.Keys).ToArray();
 
-        public string[] GetAllAssetNames()
-        {
-            return new List<string>(assets.Keys).ToArray();
-        }
+        public string[] GetAllScenePaths() => (string[])scenePaths.Clone();
 
-        public string[] GetAllScenePaths()
-        {
-            return (string[])scenePaths.Clone();
-        }
-
-        public Object LoadAsset(string name)
-        {
-            return LoadAsset<Object>(name);
-        }
-
-        // Matches the full asset path or the file name with or without extension, ignoring case.
+        // By path or file name, with or without extension, ignoring case.
         public T LoadAsset<T>(string name) where T : Object
         {
             if (name == null) throw new ArgumentNullException(nameof(name));
@@ -84,11 +64,6 @@ namespace UnityEngine
                 if (match && pair.Value is T asset) return asset;
             }
             return null;
-        }
-
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            loaded = false;
         }
     }
 }

@@ -1,16 +1,21 @@
-// Stand-in for Unity's UI Graphic: the base of drawn UI elements (Text, Image); holds the color.
+// Stand-in for Unity's UI Graphic, Image and Text (string never null): holders of values.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     public abstract class Graphic : UIBehaviour
     {
-        [SerializeField] private Color m_Color = Color.white;
+        [field: SerializeField] public virtual Color color { get; set; } = Color.white;
+    }
 
-        public virtual Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
-        }
+    public class Image : Graphic { }
+
+    public class Text : Graphic
+    {
+        [SerializeField] string m_Text = "";
+
+        public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
+
+        [field: SerializeField] public FontStyle fontStyle { get; set; }
     }
 }

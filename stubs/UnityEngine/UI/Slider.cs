@@ -1,34 +1,26 @@
-// Stand-in for Unity's UI Slider: holds value in [minValue, maxValue] (rounded when wholeNumbers)
-// and fires onValueChanged when the value changes; SetValueWithoutNotify never fires.
+// Stand-in for Unity's UI Slider and Dropdown: clamped values; onValueChanged fires only on a change.
 using System;
+using System.Collections.Generic;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float>
-        {
-        }
+        [Serializable] public class SliderEvent : UnityEvent<float> { }
 
-        [SerializeField] private float m_MinValue = 0f;
-        [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers;
-        [SerializeField] private float m_Value;
-        [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
+        public SliderEvent onValueChanged = new SliderEvent();
+        [SerializeField] float m_MinValue = 0f;
+        [SerializeField] float m_MaxValue = 1f;
+        [SerializeField] float m_Value;
 
         public float minValue
         {
             get { return m_MinValue; }
             set
             {
-                if (m_MinValue == value)
-                {
-                    return;
-                }
                 m_MinValue = value;
-                Set(m_Value, true);
+                Set(m_Value);
             }
         }
 
@@ -37,77 +29,67 @@ namespace UnityEngine.UI
             get { return m_MaxValue; }
             set
             {
-                if (m_MaxValue == value)
-                {
-                    return;
-                }
                 m_MaxValue = value;
-                Set(m_Value, true);
-            }
-        }
-
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set
-            {
-                if (m_WholeNumbers == value)
-                {
-                    return;
-                }
-                m_WholeNumbers = value;
-                Set(m_Value, true);
+                Set(m_Value);
             }
         }
 
         public virtual float value
         {
-            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
-            set { Set(value, true); }
-        }
-
-        public float normalizedValue
-        {
-            get
+            get => m_Value;
+            set
             {
-                if (Mathf.Approximately(m_MinValue, m_MaxValue))
-                {
-                    return 0f;
-                }
-                return Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
+                float old = m_Value;
+                Set(value);
+                if (m_Value != old) onValueChanged.Invoke(m_Value);
             }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
         }
 
-        public SliderEvent onValueChanged
+        public virtual void SetValueWithoutNotify(float input) => Set(input);
+
+        void Set(float input) => m_Value = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+    }
+
+    public class Dropdown : Selectable
+    {
+        [Serializable]
+        public class OptionData
         {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
+            [SerializeField] string m_Text;
+
+            public OptionData(string text) => m_Text = text;
+
+            public string text => m_Text;
         }
 
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
+        [Serializable] public class DropdownEvent : UnityEvent<int> { }
 
-        private float ClampValue(float input)
-        {
-            float clamped = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            return m_WholeNumbers ? Mathf.Round(clamped) : clamped;
-        }
+        [SerializeField] int m_Value;
+        [SerializeField] List<OptionData> m_Options = new List<OptionData>();
 
-        private void Set(float input, bool sendCallback)
+        public DropdownEvent onValueChanged = new DropdownEvent();
+
+        public List<OptionData> options { get => m_Options; set => m_Options = value; }
+
+        public int value
         {
-            float newValue = ClampValue(input);
-            if (m_Value == newValue)
+            get => m_Value;
+            set
             {
-                return;
+                int old = m_Value;
+                SetValueWithoutNotify(value);
+                if (m_Value != old) onValueChanged.Invoke(m_Value);
             }
-            m_Value = newValue;
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(newValue);
-            }
+        }
+
+        public void SetValueWithoutNotify(int input)
+        {
+            if (m_Options.Count > 0) m_Value = Mathf.Clamp(input, 0, m_Options.Count - 1);
+        }
+
+        public void AddOptions(List<string> newOptions)
+        {
+            foreach (string option in newOptions) m_Options.Add(new OptionData(option));
         }
     }
 }

@@ -1,6 +1,4 @@
-// Stand-in for Unity's Animator: humanoid bone look-up through its Avatar, parameters, and each frame
-// (while enabled) the IK pass that calls OnStateIK on its controller's StateMachineBehaviours.
-// Assigning a different controller, or disabling the Animator, resets the parameters as a rebind does.
+// Stand-in for Unity's Animator and its controller: each Update calls OnStateIK on the controller's behaviours.
 using System;
 using System.Collections.Generic;
 
@@ -10,7 +8,7 @@ namespace UnityEngine
     {
         [SerializeField] Avatar m_Avatar;
         [SerializeField] RuntimeAnimatorController m_Controller;
-        readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+        readonly Dictionary<string, bool> parameters = new Dictionary<string, bool>();
         readonly Dictionary<HumanBodyBones, Transform> boneCache = new Dictionary<HumanBodyBones, Transform>();
 
         public Avatar avatar
@@ -34,74 +32,29 @@ namespace UnityEngine
             }
         }
 
-        public bool isHuman
-        {
-            get { return m_Avatar != null && m_Avatar.isHuman; }
-        }
+        public bool isHuman => m_Avatar != null && m_Avatar.isHuman;
 
         public Transform GetBoneTransform(HumanBodyBones humanBoneId)
         {
             if (humanBoneId < 0 || humanBoneId >= HumanBodyBones.LastBone)
                 throw new IndexOutOfRangeException("humanBoneId must be between 0 and " + HumanBodyBones.LastBone);
             if (!isHuman) return null;
-            Transform bone;
-            if (!boneCache.TryGetValue(humanBoneId, out bone) || bone == null || !IsUnder(bone))
+            if (!boneCache.TryGetValue(humanBoneId, out Transform bone) || bone == null || !IsUnder(bone))
             {
-                bone = m_Avatar.FindBone(transform, humanBoneId);
-                boneCache[humanBoneId] = bone;
+                bone = boneCache[humanBoneId] = m_Avatar.FindBone(transform, humanBoneId);
             }
             return bone;
         }
 
         bool IsUnder(Transform t)
         {
-            for (; t != null; t = t.parent)
-            {
-                if (t == transform) return true;
-            }
-            return false;
+            while (t != null && t != transform) t = t.parent;
+            return t != null;
         }
 
-        public bool GetBool(string name)
-        {
-            return GetFloat(name) != 0f;
-        }
+        public bool GetBool(string name) => parameters.TryGetValue(name, out bool v) && v;
 
-        public void SetBool(string name, bool value)
-        {
-            parameters[name] = value ? 1f : 0f;
-        }
-
-        public float GetFloat(string name)
-        {
-            float v;
-            return parameters.TryGetValue(name, out v) ? v : 0f;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            parameters[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return (int)GetFloat(name);
-        }
-
-        public void SetInteger(string name, int value)
-        {
-            parameters[name] = value;
-        }
-
-        public void SetTrigger(string name)
-        {
-            SetBool(name, true);
-        }
-
-        public void ResetTrigger(string name)
-        {
-            SetBool(name, false);
-        }
+        public void SetBool(string name, bool value) => parameters[name] = value;
 
         void Update()
         {
@@ -120,13 +73,10 @@ namespace UnityEngine
             }
         }
 
-        void OnDisable()
-        {
-            parameters.Clear();
-        }
+        void OnDisable() => parameters.Clear();
     }
 
-    // The controller asset; behaviours stands for the StateMachineBehaviours on its states (filled by the scene).
+    // behaviours: the StateMachineBehaviours on its states (filled by the scene).
     public class RuntimeAnimatorController : Object
     {
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
@@ -134,12 +84,8 @@ namespace UnityEngine
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
+        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
-    public struct AnimatorStateInfo
-    {
-    }
+    public struct AnimatorStateInfo { }
 }

@@ -1,45 +1,26 @@
-// Stand-in for Unity's humanoid Avatar and AvatarBuilder: BuildHumanAvatar checks a HumanDescription
-// against the GameObject's hierarchy and keeps the human bone map (HumanBodyBones -> transform name);
-// an Animator resolves those names under its own transform.
+// Stand-in for Unity's humanoid Avatar, AvatarBuilder, HumanDescription, HumanBodyBones and HumanTrait.
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
     public class Avatar : Object
     {
-        HumanDescription description;
         readonly Dictionary<HumanBodyBones, string> boneMap = new Dictionary<HumanBodyBones, string>();
-        bool valid;
 
-        internal Avatar()
-        {
-        }
+        internal Avatar() { }
 
-        public bool isValid
-        {
-            get { return valid; }
-        }
+        public bool isValid { get; private set; }
 
-        public bool isHuman
-        {
-            get { return valid && boneMap.Count > 0; }
-        }
+        public bool isHuman => isValid && boneMap.Count > 0;
 
-        public HumanDescription humanDescription
-        {
-            get { return description; }
-        }
-
-        // The transform named for this bone at or under root, or null when the bone is not mapped.
         internal Transform FindBone(Transform root, HumanBodyBones bone)
         {
-            string boneName;
-            if (root == null || !boneMap.TryGetValue(bone, out boneName)) return null;
-            return FindByName(root, boneName);
+            return root != null && boneMap.TryGetValue(bone, out string boneName) ? FindByName(root, boneName) : null;
         }
 
-        internal static Transform FindByName(Transform t, string boneName)
+        static Transform FindByName(Transform t, string boneName)
         {
             if (t.name == boneName) return t;
             for (int i = 0; i < t.childCount; i++)
@@ -50,43 +31,38 @@ namespace UnityEngine
             return null;
         }
 
-        internal static HumanBodyBones ParseHumanName(string humanName)
-        {
-            int i = Array.IndexOf(Enum.GetNames(typeof(HumanBodyBones)), (humanName ?? "").Replace(" ", ""));
-            return i < 0 ? HumanBodyBones.LastBone : (HumanBodyBones)i;
-        }
-
         internal void Build(GameObject root, HumanDescription desc)
         {
-            description = desc;
-            valid = root != null;
+            isValid = root != null;
+            string[] enumNames = Enum.GetNames(typeof(HumanBodyBones));
             foreach (var hb in desc.human ?? new HumanBone[0])
             {
-                var bone = ParseHumanName(hb.humanName);
-                if (bone == HumanBodyBones.LastBone)
+                int i = Array.IndexOf(enumNames, (hb.humanName ?? "").Replace(" ", ""));
+                if (i < 0 || i == (int)HumanBodyBones.LastBone)
                 {
                     Debug.LogError("AvatarBuilder: unknown human bone name '" + hb.humanName + "'");
-                    valid = false;
+                    isValid = false;
                 }
                 else if (root == null || FindByName(root.transform, hb.boneName) == null)
                 {
                     Debug.LogError("AvatarBuilder: transform '" + hb.boneName + "' not found under the avatar root");
-                    valid = false;
+                    isValid = false;
                 }
                 else
                 {
-                    boneMap[bone] = hb.boneName;
+                    boneMap[(HumanBodyBones)i] = hb.boneName;
                 }
             }
-            var missing = new List<string>();
-            for (int i = 0; i < HumanTrait.BoneCount; i++)
+            var missing = new List<HumanBodyBones>();
+            for (var b = HumanBodyBones.Hips; b <= HumanBodyBones.RightHand; b++)
             {
-                if (HumanTrait.RequiredBone(i) && !boneMap.ContainsKey((HumanBodyBones)i)) missing.Add(((HumanBodyBones)i).ToString());
+                // Required: Hips to Spine, Head, and the upper arms to the hands.
+                if ((b <= HumanBodyBones.Spine || b == HumanBodyBones.Head || b >= HumanBodyBones.LeftUpperArm) && !boneMap.ContainsKey(b)) missing.Add(b);
             }
             if (missing.Count > 0)
             {
                 Debug.LogError("AvatarBuilder: required human bones not mapped: " + string.Join(", ", missing));
-                valid = false;
+                isValid = false;
             }
         }
     }
@@ -105,38 +81,52 @@ namespace UnityEngine
     public struct HumanDescription
     {
         public HumanBone[] human;
-        public SkeletonBone[] skeleton;
-        public float upperArmTwist;
-        public float lowerArmTwist;
-        public float upperLegTwist;
-        public float lowerLegTwist;
-        public float armStretch;
-        public float legStretch;
-        public float feetSpacing;
-        public bool hasTranslationDoF;
     }
 
     public struct HumanBone
     {
         public string boneName;
         public string humanName;
-        public HumanLimit limit;
     }
 
-    public struct HumanLimit
+    // Unity's order and values.
+    public enum HumanBodyBones
     {
-        public bool useDefaultValues;
-        public Vector3 min;
-        public Vector3 max;
-        public Vector3 center;
-        public float axisLength;
+        Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot,
+        Spine, Chest, Neck, Head, LeftShoulder, RightShoulder, LeftUpperArm, RightUpperArm,
+        LeftLowerArm, RightLowerArm, LeftHand, RightHand, LeftToes, RightToes, LeftEye, RightEye, Jaw,
+        LeftThumbProximal, LeftThumbIntermediate, LeftThumbDistal,
+        LeftIndexProximal, LeftIndexIntermediate, LeftIndexDistal,
+        LeftMiddleProximal, LeftMiddleIntermediate, LeftMiddleDistal,
+        LeftRingProximal, LeftRingIntermediate, LeftRingDistal,
+        LeftLittleProximal, LeftLittleIntermediate, LeftLittleDistal,
+        RightThumbProximal, RightThumbIntermediate, RightThumbDistal,
+        RightIndexProximal, RightIndexIntermediate, RightIndexDistal,
+        RightMiddleProximal, RightMiddleIntermediate, RightMiddleDistal,
+        RightRingProximal, RightRingIntermediate, RightRingDistal,
+        RightLittleProximal, RightLittleIntermediate, RightLittleDistal,
+        UpperChest,
+        LastBone
     }
 
-    public struct SkeletonBone
+    public static class HumanTrait
     {
-        public string name;
-        public Vector3 position;
-        public Quaternion rotation;
-        public Vector3 scale;
+        public const int MuscleCount = 95; // 55 body muscles, then 20 per hand
+
+        // Finger bones are spelled with spaces ("Left Thumb Proximal").
+        public static string[] BoneName
+        {
+            get
+            {
+                var names = new string[(int)HumanBodyBones.LastBone];
+                for (int i = 0; i < names.Length; i++)
+                {
+                    bool finger = i >= (int)HumanBodyBones.LeftThumbProximal && i <= (int)HumanBodyBones.RightLittleDistal;
+                    names[i] = ((HumanBodyBones)i).ToString();
+                    if (finger) names[i] = Regex.Replace(names[i], "(?<=[a-z])(?=[A-Z])", " ");
+                }
+                return names;
+            }
+        }
     }
 }

@@ -1,6 +1,4 @@
-// Stand-in for Unity's HumanPose and HumanPoseHandler. The handler does not pose bones: it keeps the
-// last pose set for its root transform (shared by every handler on that root, as posed bones would be)
-// and returns it; before any set it reports the root's position/rotation and zero muscles.
+// Stand-in for Unity's HumanPose and HumanPoseHandler: poses no bones, keeps the last pose set for the root transform.
 using System;
 using System.Runtime.CompilerServices;
 
@@ -13,17 +11,9 @@ namespace UnityEngine
         public float[] muscles;
     }
 
-    public class HumanPoseHandler : IDisposable
+    public class HumanPoseHandler
     {
-        class StoredPose
-        {
-            public Vector3 bodyPosition;
-            public Quaternion bodyRotation;
-            public float[] muscles;
-        }
-
-        static readonly ConditionalWeakTable<Transform, StoredPose> poses = new ConditionalWeakTable<Transform, StoredPose>();
-
+        static readonly ConditionalWeakTable<Transform, object> poses = new ConditionalWeakTable<Transform, object>();
         readonly Transform root;
 
         public HumanPoseHandler(Avatar avatar, Transform root)
@@ -39,19 +29,11 @@ namespace UnityEngine
             if (root == null) throw new InvalidOperationException("HumanPoseHandler root transform was destroyed");
             if (humanPose.muscles == null || humanPose.muscles.Length != HumanTrait.MuscleCount)
                 humanPose.muscles = new float[HumanTrait.MuscleCount];
-            StoredPose stored;
-            if (poses.TryGetValue(root, out stored))
-            {
-                humanPose.bodyPosition = stored.bodyPosition;
-                humanPose.bodyRotation = stored.bodyRotation;
-                Array.Copy(stored.muscles, humanPose.muscles, HumanTrait.MuscleCount);
-            }
-            else
-            {
-                humanPose.bodyPosition = root.position;
-                humanPose.bodyRotation = root.rotation;
-                Array.Clear(humanPose.muscles, 0, HumanTrait.MuscleCount);
-            }
+            var pose = poses.TryGetValue(root, out object stored) ? (HumanPose)stored
+                : new HumanPose { bodyPosition = root.position, bodyRotation = root.rotation, muscles = new float[HumanTrait.MuscleCount] };
+            humanPose.bodyPosition = pose.bodyPosition;
+            humanPose.bodyRotation = pose.bodyRotation;
+            Array.Copy(pose.muscles, humanPose.muscles, HumanTrait.MuscleCount);
         }
 
         public void SetHumanPose(ref HumanPose humanPose)
@@ -59,16 +41,9 @@ namespace UnityEngine
             if (root == null) throw new InvalidOperationException("HumanPoseHandler root transform was destroyed");
             if (humanPose.muscles == null || humanPose.muscles.Length != HumanTrait.MuscleCount)
                 throw new ArgumentException("HumanPose.muscles must hold HumanTrait.MuscleCount values");
-            poses.AddOrUpdate(root, new StoredPose
-            {
-                bodyPosition = humanPose.bodyPosition,
-                bodyRotation = humanPose.bodyRotation,
-                muscles = (float[])humanPose.muscles.Clone()
-            });
-        }
-
-        public void Dispose()
-        {
+            var copy = humanPose;
+            copy.muscles = (float[])humanPose.muscles.Clone();
+            poses.AddOrUpdate(root, copy);
         }
     }
 }

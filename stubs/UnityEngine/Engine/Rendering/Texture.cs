@@ -1,6 +1,4 @@
-// Stand-in for Unity's Texture, RenderTexture, TextureDimension and Graphics.Blit. No pixels exist:
-// a RenderTexture holds its size, dimension and created state, and Graphics.Blit records on the
-// destination what was copied into it (source, scale, offset) for the player and tests to read.
+// Stand-in for Unity's Texture, RenderTexture and Graphics: no pixels; Blit records what it copied on the destination.
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -9,91 +7,44 @@ namespace UnityEngine
     {
         [SerializeField] protected int m_Width;
         [SerializeField] protected int m_Height;
-        [SerializeField] TextureDimension m_Dimension = TextureDimension.Tex2D;
 
-        public virtual int width
-        {
-            get { return m_Width; }
-            set { m_Width = value; }
-        }
+        public int width => m_Width;
 
-        public virtual int height
-        {
-            get { return m_Height; }
-            set { m_Height = value; }
-        }
+        public int height => m_Height;
 
-        public virtual TextureDimension dimension
-        {
-            get { return m_Dimension; }
-            set { m_Dimension = value; }
-        }
+        [field: SerializeField] public TextureDimension dimension { get; set; } = TextureDimension.Tex2D;
     }
 
     public class RenderTexture : Texture
     {
-        [SerializeField] int m_Depth;
-        bool created;
-
         public RenderTexture(int width, int height, int depth)
         {
             m_Width = width;
             m_Height = height;
-            m_Depth = depth;
         }
 
-        public int depth
-        {
-            get { return m_Depth; }
-            set { m_Depth = value; }
-        }
-
-        // Not Unity API: what the last Graphics.Blit into this texture copied.
+        // Not Unity API: the last Graphics.Blit into this texture.
         public Texture blitSource { get; internal set; }
         public Vector2 blitScale { get; internal set; }
         public Vector2 blitOffset { get; internal set; }
         public int blitCount { get; internal set; }
 
-        public bool Create()
-        {
-            created = true;
-            return true;
-        }
+        public void Release() { }
 
-        public bool IsCreated()
+        public void ConvertToEquirect(RenderTexture equirect, Camera.MonoOrStereoscopicEye eye)
         {
-            return created;
-        }
-
-        public void Release()
-        {
-            created = false;
-        }
-
-        // Records the conversion as a copy of this cubemap into the equirect texture.
-        public void ConvertToEquirect(RenderTexture equirect, Camera.MonoOrStereoscopicEye eye = Camera.MonoOrStereoscopicEye.Mono)
-        {
-            if (dimension != TextureDimension.Cube)
-            {
-                Debug.LogError("RenderTexture.ConvertToEquirect: the source must be a cubemap");
-                return;
-            }
-            if (equirect == null) return;
-            Graphics.Blit(this, equirect);
+            if (dimension != TextureDimension.Cube) Debug.LogError("RenderTexture.ConvertToEquirect: the source must be a cubemap");
+            else if (equirect != null) Graphics.Blit(this, equirect);
         }
     }
 
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest)
-        {
-            Blit(source, dest, Vector2.one, Vector2.zero);
-        }
+        public static void Blit(Texture source, RenderTexture dest) => Blit(source, dest, Vector2.one, Vector2.zero);
 
         public static void Blit(Texture source, RenderTexture dest, Vector2 scale, Vector2 offset)
         {
             if (dest == null) return;
-            dest.Create();
             dest.blitSource = source;
             dest.blitScale = scale;
             dest.blitOffset = offset;
@@ -104,15 +55,5 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum TextureDimension
-    {
-        Unknown = -1,
-        None = 0,
-        Any = 1,
-        Tex2D = 2,
-        Tex3D = 3,
-        Cube = 4,
-        Tex2DArray = 5,
-        CubeArray = 6
-    }
+    public enum TextureDimension { Tex2D = 2, Cube = 4 }
 }

@@ -1,58 +1,47 @@
-// Stand-in for Unity's ExecuteEvents: delivers an event to every enabled component on a GameObject
-// that implements the handler interface; a handler's exception is logged and the others still run.
+// Stand-in for Unity's event handler interfaces and ExecuteEvents: a handler's exception is logged.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+
     public static class ExecuteEvents
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-        public static T ValidateEventData<T>(BaseEventData data) where T : class
+        static PointerEventData P(BaseEventData d)
         {
-            T typed = data as T;
-            if (typed == null)
-            {
-                throw new ArgumentException(string.Format("Invalid type: {0} passed to event expecting {1}", data?.GetType(), typeof(T)));
-            }
-            return typed;
+            return d as PointerEventData ?? throw new ArgumentException(string.Format("Invalid type: {0} passed to event expecting {1}", d?.GetType(), typeof(PointerEventData)));
         }
 
-        private static readonly EventFunction<IPointerClickHandler> s_PointerClickHandler =
-            (handler, data) => handler.OnPointerClick(ValidateEventData<PointerEventData>(data));
-        private static readonly EventFunction<IPointerDownHandler> s_PointerDownHandler =
-            (handler, data) => handler.OnPointerDown(ValidateEventData<PointerEventData>(data));
-        private static readonly EventFunction<IPointerUpHandler> s_PointerUpHandler =
-            (handler, data) => handler.OnPointerUp(ValidateEventData<PointerEventData>(data));
-        private static readonly EventFunction<IBeginDragHandler> s_BeginDragHandler =
-            (handler, data) => handler.OnBeginDrag(ValidateEventData<PointerEventData>(data));
-        private static readonly EventFunction<IDragHandler> s_DragHandler =
-            (handler, data) => handler.OnDrag(ValidateEventData<PointerEventData>(data));
-        private static readonly EventFunction<IEndDragHandler> s_EndDragHandler =
-            (handler, data) => handler.OnEndDrag(ValidateEventData<PointerEventData>(data));
-        private static readonly EventFunction<IScrollHandler> s_ScrollHandler =
-            (handler, data) => handler.OnScroll(ValidateEventData<PointerEventData>(data));
-        private static readonly EventFunction<ISelectHandler> s_SelectHandler =
-            (handler, data) => handler.OnSelect(data);
-        private static readonly EventFunction<IDeselectHandler> s_DeselectHandler =
-            (handler, data) => handler.OnDeselect(data);
+        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(P(d));
+        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(P(d));
+        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(P(d));
+        public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(P(d));
+        public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(P(d));
+        public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(P(d));
+        public static EventFunction<IScrollHandler> scrollHandler { get; } = (h, d) => h.OnScroll(P(d));
+        public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
+        public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
 
-        public static EventFunction<IPointerClickHandler> pointerClickHandler { get { return s_PointerClickHandler; } }
-        public static EventFunction<IPointerDownHandler> pointerDownHandler { get { return s_PointerDownHandler; } }
-        public static EventFunction<IPointerUpHandler> pointerUpHandler { get { return s_PointerUpHandler; } }
-        public static EventFunction<IBeginDragHandler> beginDragHandler { get { return s_BeginDragHandler; } }
-        public static EventFunction<IDragHandler> dragHandler { get { return s_DragHandler; } }
-        public static EventFunction<IEndDragHandler> endDragHandler { get { return s_EndDragHandler; } }
-        public static EventFunction<IScrollHandler> scrollHandler { get { return s_ScrollHandler; } }
-        public static EventFunction<ISelectHandler> selectHandler { get { return s_SelectHandler; } }
-        public static EventFunction<IDeselectHandler> deselectHandler { get { return s_DeselectHandler; } }
-
-        // Returns whether any component on the target handled the event.
-        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor)
-            where T : IEventSystemHandler
+        public static void Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
-            List<T> handlers = GetHandlers<T>(target);
+            if (target == null || !target.activeInHierarchy) return;
+            var handlers = new List<T>();
+            foreach (Component c in target.GetComponents<Component>())
+            {
+                if (c is T handler && (!(c is Behaviour b) || b.isActiveAndEnabled)) handlers.Add(handler);
+            }
             foreach (T handler in handlers)
             {
                 try
@@ -64,29 +53,6 @@ namespace UnityEngine.EventSystems
                     Debug.LogException(e);
                 }
             }
-            return handlers.Count > 0;
-        }
-
-        // Only an active object's enabled behaviours (and its other components) receive events.
-        private static List<T> GetHandlers<T>(GameObject target) where T : IEventSystemHandler
-        {
-            var handlers = new List<T>();
-            if (target == null || !target.activeInHierarchy)
-            {
-                return handlers;
-            }
-            foreach (Component component in target.GetComponents<Component>())
-            {
-                if (!(component is T handler))
-                {
-                    continue;
-                }
-                if (!(component is Behaviour behaviour) || behaviour.isActiveAndEnabled)
-                {
-                    handlers.Add(handler);
-                }
-            }
-            return handlers;
         }
     }
 }
