@@ -17,6 +17,26 @@ namespace Player
         static readonly List<GameObject> roots = new List<GameObject>();
         static Transform prefabs;
 
+        // The scene's shared objects, for the parts below that wire their panels to them.
+        static Transform canvas, menu;
+        static Camera camera;
+        static GameObject gameController, audioObject;
+        static LoadAvatar loadAvatar;
+
+        // Each part of the program wires its own objects and panels (one file each).
+        static partial void BuildAvatarLoading();
+        static partial void BuildSettings();
+        static partial void BuildTracking();
+        static partial void BuildExpressions();
+        static partial void BuildEyes();
+        static partial void BuildHands();
+        static partial void BuildMotion();
+        static partial void BuildAudioPanel();
+        static partial void BuildShortcuts();
+        static partial void BuildPreview();
+        static partial void BuildNetwork();
+        static partial void BuildVR();
+
         /// <summary>Makes an object under a parent (or an inactive scene root), with components.</summary>
         static GameObject Go(string name, Transform parent, params Type[] components)
         {
@@ -123,12 +143,12 @@ namespace Player
             cameraGo.tag = "MainCamera";
             cameraGo.transform.position = new Vector3(0, 1.2f, 2.5f);
             cameraGo.transform.rotation = Quaternion.Euler(0, 180, 0);
-            var camera = Get<Camera>(cameraGo);
+            camera = Get<Camera>(cameraGo);
             camera.fieldOfView = 60;
             camera.backgroundColor = new Color(0.2f, 0.3f, 0.5f, 1f);
 
             var container = Go("AvatarContainer", null);
-            var load = Get<LoadAvatar>(Go("LoadAvatar", null, typeof(LoadAvatar)));
+            var load = loadAvatar = Get<LoadAvatar>(Go("LoadAvatar", null, typeof(LoadAvatar)));
             load.sun = sun;
             load.reflectionProbe = probe;
             load.filmCamera = camera;
@@ -142,6 +162,7 @@ namespace Player
 
             BuildAudio();
             BuildGameController(camera);
+            BuildCanvas();
 
             var quit = Go("QuitPrompt", null, typeof(QuitPrompt));
             var prompt = Go("Prompt", quit.transform);
@@ -149,12 +170,48 @@ namespace Player
             Label(prompt.transform, "Text", "Quit?");
             MakeButton(prompt.transform, "Quit", "Quit").onClick.AddListener(Get<QuitPrompt>(quit).QuitPressed);
 
+            BuildAvatarLoading();
+            BuildSettings();
+            BuildTracking();
+            BuildExpressions();
+            BuildEyes();
+            BuildHands();
+            BuildMotion();
+            BuildAudioPanel();
+            BuildShortcuts();
+            BuildPreview();
+            BuildNetwork();
+            BuildVR();
+
             Engine.ActivateTogether(roots);
+        }
+
+        /// <summary>
+        /// The desktop UI: a button that opens the settings menu (ConfigPanel), whose buttons open
+        /// the panels (ShowHidePanel) that sit beside it under the canvas.
+        /// </summary>
+        static void BuildCanvas()
+        {
+            canvas = Go("Canvas", null).transform;
+            var configOn = MakeButton(canvas, "ConfigOn", "Settings");
+            var config = Go("Config", canvas, typeof(ConfigPanel));
+            config.SetActive(false);
+            menu = config.transform;
+            configOn.onClick.AddListener(() => config.SetActive(!config.activeSelf));
+        }
+
+        /// <summary>A settings panel beside the menu, closed, with a menu button that opens it.</summary>
+        static GameObject Panel(string name)
+        {
+            var panel = Go(name, canvas, typeof(ShowHidePanel));
+            panel.SetActive(false);
+            MakeButton(menu, name, name).onClick.AddListener(panel.GetComponent<ShowHidePanel>().Toggle);
+            return panel;
         }
 
         static void BuildAudio()
         {
-            var audio = Go("Audio", null, typeof(AudioSource), typeof(AudioShortcut), typeof(ExpressionLipSync), typeof(OVRLipSyncMicInput));
+            var audio = audioObject = Go("Audio", null, typeof(AudioSource), typeof(AudioShortcut), typeof(ExpressionLipSync), typeof(OVRLipSyncMicInput));
             var advanced = Go("AudioAdvanced", null, typeof(AudioSource));
             var background = Go("AudioBackground", null, typeof(AudioSource));
             var shortcut = Get<AudioShortcut>(audio);
@@ -165,7 +222,7 @@ namespace Player
 
         static void BuildGameController(Camera camera)
         {
-            var gc = Go("GameController", null, typeof(Calibrator), typeof(ShortcutManager), typeof(CameraPositionManager), typeof(BlendShapeManager), typeof(HandPoseManager));
+            var gc = gameController = Go("GameController", null, typeof(Calibrator), typeof(ShortcutManager), typeof(CameraPositionManager), typeof(BlendShapeManager), typeof(HandPoseManager));
             gc.tag = "GameController";
 
             var calibrator = Get<Calibrator>(gc);
