@@ -44,6 +44,7 @@ namespace Player
             SceneManager.RegisterScene("Main", () =>
             {
                 AtTitle = false;
+                if (Path.GetExtension(LoadAvatar.avatarFilePath).ToLower() != ".vrm") Bundles.RegisterAvatar(LoadAvatar.avatarFilePath);
                 MainScene.Build();
             });
             SceneManager.RegisterScene("Startup", () =>
@@ -58,9 +59,15 @@ namespace Player
         {
             Engine.RunInitializeOnLoadMethods(typeof(Valve.VR.SteamVR_Input).Assembly);
             Engine.RunInitializeOnLoadMethods(typeof(LoadAvatar).Assembly);
-            LoadAvatar.avatarFilePath = Path.GetFullPath(avatarPath);
+            Open(avatarPath);
             SceneManager.HostLoadNow("Main", LoadSceneMode.Single);
             Frame();
+        }
+
+        /// <summary>Sets the avatar to load, as the title screen does.</summary>
+        static void Open(string avatarPath)
+        {
+            LoadAvatar.avatarFilePath = Path.GetFullPath(avatarPath);
         }
 
         public void Stop()
@@ -192,6 +199,7 @@ namespace Player
                     Input.HostMouseMove(F(a[1]), F(a[2]));
                     return true;
                 case "file":
+                    if (rest.EndsWith(".trscene")) Bundles.RegisterScene(Path.GetFullPath(rest));
                     Crosstales.FB.FileBrowser.QueueAnswer(rest == "-" ? null : Path.GetFullPath(rest));
                     return false;
                 case "device":
@@ -218,7 +226,7 @@ namespace Player
                         print("open: only from the title step");
                         return false;
                     }
-                    LoadAvatar.avatarFilePath = Path.GetFullPath(rest);
+                    Open(rest);
                     SceneManager.LoadScene("Main");
                     return true;
                 case "quit":

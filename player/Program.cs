@@ -16,6 +16,7 @@ namespace Player
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+                else if (args[i] == "--external-scene") LoadAvatar.isExternalScene = true;
                 else avatar = args[i];
             }
             if (avatar == null)
