@@ -18,4 +18,31 @@ public class EyeManagement : MonoBehaviour
     }
 
     public EyeControlType eyeControl;
+
+    /// <summary>The MouseFollow object, which follows the cursor.</summary>
+    public Transform mouseFollow;
+
+    /// <summary>The eye point that EyePanel shows in Point mode.</summary>
+    public Transform eyePoint;
+
+    void LateUpdate()
+    {
+        switch (eyeControl)
+        {
+            case EyeControlType.Camera:
+                transform.position = Camera.main.transform.position;
+                break;
+            case EyeControlType.Mouse:
+                transform.position = mouseFollow.position;
+                break;
+            case EyeControlType.Point:
+                transform.position = eyePoint.position;
+                break;
+            default:
+                // Straight ahead of the head, so the eyes rest looking forward.
+                var avatar = LoadAvatar.avatarIk;
+                transform.position = avatar.references.head.position + avatar.transform.forward;
+                break;
+        }
+    }
 }
