@@ -22,7 +22,7 @@ public class ErrorWindow : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        text = window.GetComponentInChildren<Text>();
+        text = window.GetComponentInChildren<Text>(true);
     }
     /// <summary>
     /// Error message ကို ပြသရန်
