@@ -163,7 +163,7 @@ namespace Player
                     Target(a[1]).GetComponent<Dropdown>().value = int.Parse(a[2], Inv);
                     return true;
                 case "drag":
-                    Drag(Target(a[1]), F(a[2]), F(a[3]));
+                    Drag(Target(a[1]), F(a[2]), F(a[3]), a.Length > 4 ? (PointerEventData.InputButton)Enum.Parse(typeof(PointerEventData.InputButton), a[4], true) : PointerEventData.InputButton.Left);
                     return false;
                 case "scroll":
                 {
@@ -249,13 +249,13 @@ namespace Player
             return new PointerEventData(EventSystem.current) { button = button, position = Input.mousePosition };
         }
 
-        /// <summary>A drag: the button goes down on the object, the mouse moves by (dx, dy) over a few frames, then up.</summary>
-        void Drag(GameObject go, float dx, float dy)
+        /// <summary>A drag: the button (left unless named) goes down on the object, the mouse moves by (dx, dy) over a few frames, then up.</summary>
+        void Drag(GameObject go, float dx, float dy, PointerEventData.InputButton button)
         {
             const int steps = 5;
-            var data = Pointer(PointerEventData.InputButton.Left);
+            var data = Pointer(button);
             Vector3 start = Input.mousePosition;
-            Input.HostKeyDown(KeyCode.Mouse0);
+            Input.HostKeyDown(KeyCode.Mouse0 + (int)button);
             ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.Execute(go, data, ExecuteEvents.beginDragHandler);
             Frame();
@@ -267,7 +267,7 @@ namespace Player
                 ExecuteEvents.Execute(go, data, ExecuteEvents.dragHandler);
                 Frame();
             }
-            Input.HostKeyUp(KeyCode.Mouse0);
+            Input.HostKeyUp(KeyCode.Mouse0 + (int)button);
             ExecuteEvents.Execute(go, data, ExecuteEvents.endDragHandler);
             ExecuteEvents.Execute(go, data, ExecuteEvents.pointerUpHandler);
             Frame();

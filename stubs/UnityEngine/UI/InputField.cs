@@ -59,6 +59,8 @@ namespace UnityEngine.UI
         {
             ActivateInputField();
             if (!m_AllowInput || input == null) return;
+            // Typing nothing over the selected text deletes it, as Delete would.
+            if (input == "" && m_AllSelected) SetText("", true);
             foreach (char c in input)
             {
                 if (c == '\0') continue;
