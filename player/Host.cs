@@ -288,7 +288,7 @@ namespace Player
         {
             switch (c)
             {
-                case Text x: return "text=\"" + x.text + "\" color=" + x.color;
+                case Text x: return "text=\"" + x.text + "\" color=" + x.color + (x.fontStyle == FontStyle.Normal ? "" : " fontStyle=" + x.fontStyle);
                 case Toggle x: return "isOn=" + x.isOn + " interactable=" + x.interactable;
                 case Slider x: return string.Format(Inv, "value={0} interactable={1}", x.value, x.interactable);
                 case InputField x: return "text=\"" + x.text + "\" interactable=" + x.interactable;
@@ -309,7 +309,14 @@ namespace Player
                     var bones = new[] { r.pelvis, r.spine, r.chest, r.neck, r.head, r.leftShoulder, r.leftUpperArm, r.leftForearm, r.leftHand, r.rightShoulder, r.rightUpperArm, r.rightForearm, r.rightHand, r.leftThigh, r.leftCalf, r.leftFoot, r.leftToes, r.rightThigh, r.rightCalf, r.rightFoot, r.rightToes };
                     return string.Format(Inv, "enabled={0} weight={1} bones: {2}", x.enabled, x.solver.IKPositionWeight, string.Join(" ", bones.Select(b => b == null ? "-" : b.name + V(b.position))));
                 }
-                case Animator x: return "enabled=" + x.enabled + " controller=" + (x.runtimeAnimatorController == null ? "none" : x.runtimeAnimatorController.name);
+                case Animator x:
+                {
+                    // The humanoid pose kept for this root: its non-zero muscles by index.
+                    var pose = new HumanPose();
+                    if (x.isHuman) new HumanPoseHandler(x.avatar, x.transform).GetHumanPose(ref pose);
+                    var muscles = (pose.muscles ?? new float[0]).Select((v, i) => v == 0 ? null : i + "=" + v.ToString("0.###", Inv)).Where(m => m != null);
+                    return "enabled=" + x.enabled + " controller=" + (x.runtimeAnimatorController == null ? "none" : x.runtimeAnimatorController.name) + " muscles: " + string.Join(" ", muscles);
+                }
                 case Camera x: return string.Format(Inv, "fieldOfView={0} clearFlags={1} background={2}", x.fieldOfView, x.clearFlags, x.backgroundColor);
                 case Light x: return string.Format(Inv, "intensity={0}", x.intensity);
                 case AudioSource x: return "clip=" + (x.clip == null ? "none" : x.clip.name) + " isPlaying=" + x.isPlaying + string.Format(Inv, " time={0:F2}", x.time);

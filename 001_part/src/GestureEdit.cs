@@ -247,10 +247,9 @@ public class GestureEdit : MonoBehaviour
             // Assumes exactly one toggle is active; with none, Current is null and the Destroy
             // call fails.
             iterator.MoveNext();
-            Destroy(iterator.Current.gameObject);
+            DestroyImmediate(iterator.Current.gameObject);
         }
-        // The button is destroyed before this, but Destroy only takes effect at frame end, so
-        // sibling indices stay valid for this call.
+        // The button is gone at once, so ResetForm marks the default among the remaining buttons.
         handPoseManager.DeleteGesture(currentlyEditedGesture);
         ResetForm();
     }
