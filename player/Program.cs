@@ -4,8 +4,9 @@ using System.IO;
 namespace Player
 {
     /// <summary>
-    /// The start: `Player [--data DIR] AVATAR`. Loads the main scene on the avatar, then reads one
-    /// command a line from standard input until `quit` goes through or the input ends.
+    /// The start: `Player [--data DIR] [--mic NAME=WAV]... AVATAR`, each --mic a microphone that
+    /// hears the WAV file. Loads the main scene on the avatar, then reads one command a line from
+    /// standard input until `quit` goes through or the input ends.
     /// </summary>
     public static class Program
     {
@@ -16,11 +17,16 @@ namespace Player
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+                else if (args[i] == "--mic" && i + 1 < args.Length)
+                {
+                    string[] mic = args[++i].Split('=', 2);
+                    UnityEngine.Microphone.AddDevice(mic[0], mic.Length > 1 ? mic[1] : null);
+                }
                 else avatar = args[i];
             }
             if (avatar == null)
             {
-                Console.Error.WriteLine("usage: Player [--data DIR] AVATAR");
+                Console.Error.WriteLine("usage: Player [--data DIR] [--mic NAME=WAV]... AVATAR");
                 return 2;
             }
             var host = new Host(data, Console.WriteLine);

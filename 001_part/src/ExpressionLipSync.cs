@@ -1,10 +1,11 @@
+using System.Collections.Generic;
 using UnityEngine;
 using VRM;
 
 /// <summary>
 /// Lip sync settings of the avatar: the blend shape key each of the 15 Oculus visemes drives
 /// through the avatar's blend shape proxy, how much the visemes are smoothed, and how much the
-/// input is amplified.
+/// input is amplified. The audio is what the AudioSource beside it plays: a file or the microphone.
 /// </summary>
 public class ExpressionLipSync : MonoBehaviour
 {
@@ -37,6 +38,48 @@ public class ExpressionLipSync : MonoBehaviour
         {
             smoothAmount = Mathf.Clamp(value, 1, 100);
         }
+    }
+
+    private uint context;
+    private readonly OVRLipSync.Frame frame = new OVRLipSync.Frame();
+    private readonly float[] weights = new float[OVRLipSync.VisemeCount];
+    private bool heard;
+
+    private void Awake()
+    {
+        OVRLipSync.CreateContext(ref context);
+    }
+
+    private void OnDestroy()
+    {
+        OVRLipSync.DestroyContext(context);
+    }
+
+    /// <summary>
+    /// Called by the AudioSource with the samples it plays.
+    /// </summary>
+    private void OnAudioFilterRead(float[] data, int channels)
+    {
+        OVRLipSync.ProcessFrame(context, data, frame, channels == 2);
+        heard = true;
+    }
+
+    /// <summary>
+    /// Eases each viseme weight toward the latest estimate (silence when nothing played this frame),
+    /// the more slowly the higher SmoothAmount, and sets it, amplified, on its viseme key.
+    /// </summary>
+    private void Update()
+    {
+        if (!heard) frame.Reset();
+        heard = false;
+        float keep = (smoothAmount - 1) / 100f;
+        var values = new List<KeyValuePair<BlendShapeKey, float>>();
+        for (int i = 0; i < weights.Length; i++)
+        {
+            weights[i] = weights[i] * keep + frame.Visemes[i] * (1 - keep);
+            values.Add(new KeyValuePair<BlendShapeKey, float>(visemeKeys[i], weights[i] * amplification));
+        }
+        if (blendShapeProxy != null) blendShapeProxy.SetValues(values);
     }
 
     private static BlendShapeKey[] DefaultVisemeKeys()

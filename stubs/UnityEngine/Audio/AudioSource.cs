@@ -1,6 +1,7 @@
 // Stand-in for Unity's AudioSource: plays its clip in game time from the frame after Play (or
-// enabling), handing each frame's samples, after volume, to OnAudioFilterRead(data, channels) of the
-// scripts beside it; stops at the end unless loop, on a clip change and when disabled.
+// enabling), handing each frame's samples, after volume and at the mixer's 48000 Hz, to
+// OnAudioFilterRead(data, channels) of the scripts beside it; stops at the end unless loop, on a clip
+// change and when disabled.
 using System;
 using UnityEngine.Internal;
 
@@ -8,6 +9,8 @@ namespace UnityEngine
 {
     public sealed class AudioSource : Behaviour
     {
+        const int OutputRate = 48000;
+
         [SerializeField] private AudioClip m_audioClip;
         [SerializeField] private float m_Volume = 1f;
         [SerializeField] private bool m_Loop;
@@ -79,22 +82,18 @@ namespace UnityEngine
             long total = source.samples;
             int channels = source.channels;
             double next = framePosition + (double)Time.deltaTime * source.frequency;
-            long from = (long)Math.Floor(framePosition);
-            long to = (long)Math.Floor(next);
-            bool ended = false;
-            if (!m_Loop && to >= total)
-            {
-                to = total;
-                ended = true;
-            }
-            int frames = (int)Math.Max(0, to - from);
+            bool ended = !m_Loop && next >= total;
+            if (ended) next = total;
+            // Each output frame takes the clip frame under it.
+            double step = (double)source.frequency / OutputRate;
+            int frames = (int)Math.Round((next - framePosition) / step);
             if (frames > 0)
             {
                 float[] samples = source.ReadBuffer();
                 var block = new float[frames * channels];
                 for (int f = 0; f < frames; f++)
                 {
-                    long at = (from + f) % total * channels;
+                    long at = (long)(framePosition + f * step) % total * channels;
                     for (int c = 0; c < channels; c++) block[f * channels + c] = samples[at + c] * m_Volume;
                 }
                 foreach (var script in GetComponents<MonoBehaviour>())

@@ -50,6 +50,13 @@ namespace UnityEngine
             deviceFiles.Add(new KeyValuePair<string, string>(name, wavPath));
         }
 
+        // Not Unity: forgets every device (between tests).
+        public static void HostReset()
+        {
+            deviceFiles.Clear();
+            recordings.Clear();
+        }
+
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
             string device = Resolve(deviceName);
