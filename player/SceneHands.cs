@@ -1,7 +1,5 @@
 using System;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.Internal;
 using UnityEngine.UI;
 
 namespace Player
@@ -14,9 +12,6 @@ namespace Player
         /// </summary>
         static partial void BuildHands()
         {
-            // HandPanel wakes after its toggles, so they are in their group when it turns one on
-            // (the stand-in's isActiveAndEnabled is already true before a toggle's OnEnable).
-            Engine.ExecutionOrder[typeof(HandPanel)] = 1;
             var panelGo = Panel("Hands");
             var panel = panelGo.AddComponent<HandPanel>();
             panel.handPoseManager = Get<HandPoseManager>(gameController);
@@ -46,7 +41,7 @@ namespace Player
             editor.gizmoContainer = gizmos;
             editor.container = Get<ToggleGroup>(Go("List", editorGo.transform, typeof(ToggleGroup)));
             // Set as the scene would: clicking the picked gesture again clears the form.
-            typeof(ToggleGroup).GetField("m_AllowSwitchOff", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(editor.container, true);
+            editor.container.allowSwitchOff = true;
             var button = editor.buttonPrefab = Prefab("GestureButton", typeof(Image), typeof(Toggle), typeof(Button), typeof(GestureButton));
             Label(button.transform, "Text", "");
             Get<Button>(button).onClick.AddListener(Get<GestureButton>(button).OnClick);

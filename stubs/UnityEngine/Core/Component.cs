@@ -56,7 +56,20 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         [SerializeField] bool m_Enabled = true;
-        internal bool awoken, started;
+        internal bool awoken, started, onEnableCalled;
+
+        // OnEnable and OnDisable, with the state that isActiveAndEnabled reports (true from OnEnable on).
+        internal void CallEnable()
+        {
+            onEnableCalled = true;
+            Messages.Call(this, "OnEnable");
+        }
+
+        internal void CallDisable()
+        {
+            onEnableCalled = false;
+            Messages.Call(this, "OnDisable");
+        }
 
         public bool enabled
         {
@@ -67,7 +80,8 @@ namespace UnityEngine
                 m_Enabled = value;
                 if (awoken && gameObjectField != null && gameObjectField.activeInHierarchy && !destroyed)
                 {
-                    Messages.Call(this, value ? "OnEnable" : "OnDisable");
+                    if (value) CallEnable();
+                    else CallDisable();
                 }
             }
         }
@@ -79,7 +93,7 @@ namespace UnityEngine
 
         public bool isActiveAndEnabled
         {
-            get { return m_Enabled && !destroyed && gameObjectField != null && gameObjectField.activeInHierarchy; }
+            get { return onEnableCalled && !destroyed; }
         }
     }
 

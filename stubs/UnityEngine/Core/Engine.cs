@@ -91,7 +91,7 @@ namespace UnityEngine.Internal
                 b.awoken = true;
                 Messages.Call(b, "Awake");
             }
-            if (b.enabled && b.gameObject.activeInHierarchy) Messages.Call(b, "OnEnable");
+            if (b.enabled && b.gameObject.activeInHierarchy) b.CallEnable();
         }
 
         internal static void Deactivate(List<Behaviour> wereActive)
@@ -99,7 +99,7 @@ namespace UnityEngine.Internal
             foreach (var b in wereActive)
             {
                 if (b is MonoBehaviour mb) mb.StopAllCoroutines();
-                if (b.awoken && b.enabled && !b.destroyed) Messages.Call(b, "OnDisable");
+                if (b.awoken && b.enabled && !b.destroyed) b.CallDisable();
             }
         }
 
@@ -138,7 +138,7 @@ namespace UnityEngine.Internal
                     if (b.awoken && b.enabled && b.gameObject.activeInHierarchy)
                     {
                         if (b is MonoBehaviour mb) mb.StopAllCoroutines();
-                        Messages.Call(b, "OnDisable");
+                        b.CallDisable();
                     }
                     if (b.awoken) Messages.Call(b, "OnDestroy");
                 }
@@ -159,13 +159,18 @@ namespace UnityEngine.Internal
             Input.BeginFrame();
 
             var behaviours = AllBehaviours();
-            foreach (var b in behaviours)
+            // Scripts made by another's Start start in the same frame, before any Update.
+            for (var fresh = behaviours; fresh.Count > 0; fresh = AllBehaviours().Where(b => !b.started && b.isActiveAndEnabled).ToList())
             {
-                if (!b.started && b.isActiveAndEnabled)
+                foreach (var b in fresh)
                 {
-                    b.started = true;
-                    Messages.Call(b, "Start");
+                    if (!b.started && b.isActiveAndEnabled)
+                    {
+                        b.started = true;
+                        Messages.Call(b, "Start");
+                    }
                 }
+                behaviours = AllBehaviours();
             }
             foreach (var b in behaviours)
             {

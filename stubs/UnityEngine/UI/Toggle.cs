@@ -71,7 +71,7 @@ namespace UnityEngine.UI
         [SerializeField] bool m_AllowSwitchOff;
         readonly List<Toggle> m_Toggles = new List<Toggle>(); // in the order they were enabled
 
-        public bool allowSwitchOff => m_AllowSwitchOff;
+        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
 
         protected virtual void Start() => EnsureValidState();
 
