@@ -86,19 +86,25 @@ namespace Player
             for (int i = 0; i < n && !Quit; i++) Frame();
         }
 
-        /// <summary>Finds an object by its name path from a root, inactive ones included.</summary>
+        /// <summary>
+        /// Finds an object by its name path from a root, inactive ones included; NAME#N is the Nth
+        /// (from 1) of the siblings with that name, as instantiated copies share one.
+        /// </summary>
         public static GameObject Find(string path)
         {
-            foreach (var root in Engine.Roots())
+            var parts = path.Split('/');
+            IEnumerable<Transform> level = Engine.Roots().Select(r => r.transform);
+            Transform found = null;
+            foreach (var part in parts)
             {
-                if (root.name == path) return root;
-                if (path.StartsWith(root.name + "/"))
-                {
-                    var t = root.transform.Find(path.Substring(root.name.Length + 1));
-                    if (t != null) return t.gameObject;
-                }
+                int hash = part.LastIndexOf('#');
+                int n = hash > 0 && int.TryParse(part.Substring(hash + 1), out n) ? n : 1;
+                string name = hash > 0 ? part.Substring(0, hash) : part;
+                found = level.Where(t => t.name == name).Skip(n - 1).FirstOrDefault();
+                if (found == null) return null;
+                level = found.Cast<Transform>();
             }
-            return null;
+            return found.gameObject;
         }
 
         static float F(string s)
