@@ -33,6 +33,7 @@ namespace Player
             Engine.Reset();
             Input.HostReset();
             Application.HostReset();
+            Valve.VR.OpenVR.HostReset();
             Directory.CreateDirectory(dataDir);
             Application.persistentDataPath = dataDir;
             Engine.ExecutionOrder[typeof(ConfigSaver)] = -200;

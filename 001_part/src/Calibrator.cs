@@ -488,8 +488,8 @@ public class Calibrator : MonoBehaviour
                         tSerial = sb.ToString();
                     }
 
-                    // A tracker without a serial number reaches this lookup with a null key.
-                    if (savedCalibrations.ContainsKey(tSerial))
+                    // A tracker without a serial number is skipped (a null key would throw).
+                    if (tSerial != null && savedCalibrations.ContainsKey(tSerial))
                     {
 
                         var calibration = savedCalibrations[tSerial];
@@ -781,6 +781,9 @@ public class Calibrator : MonoBehaviour
 
         targetList.Clear();
 
+        // The root controller AssignReferences added goes too, so the next calibration has one only.
+        Destroy(ik.GetComponent<VRIKRootController>());
+
         foreach (var r in references)
         {
             r.assigned = false;
@@ -836,6 +839,8 @@ public class Calibrator : MonoBehaviour
                     ETrackedDeviceProperty.Prop_SerialNumber_String, sb, capacity, ref error);
                 savedCal.serialId = sb.ToString();
             }
+            // A tracker without a serial number cannot be matched on load, so it is not saved.
+            else continue;
 
             savedCal.transform = new SerializedConfig.TransformData(target.transform.localPosition, target.transform.localRotation);
             savedCal.type = target.GetComponent<ReferenceTarget>().referenceType;

@@ -1,5 +1,6 @@
 // Stand-in for the OpenVR runtime API (OpenVR.System): up to 64 simulated devices that the host
-// connects or moves with SimulateDevice; the first connection fires SteamVR_Events.DeviceConnected.
+// connects or moves with SimulateDevice (HostReset clears them); the first connection fires
+// SteamVR_Events.DeviceConnected.
 using System.Text;
 using UnityEngine;
 
@@ -43,6 +44,12 @@ namespace Valve.VR
         static readonly Device[] devices = new Device[k_unMaxTrackedDeviceCount];
 
         public static CVRSystem System { get; } = new CVRSystem();
+
+        // A new player run starts with no devices.
+        public static void HostReset()
+        {
+            global::System.Array.Clear(devices);
+        }
 
         public static void SimulateDevice(uint index, ETrackedDeviceClass deviceClass, string serial, Vector3 position)
         {

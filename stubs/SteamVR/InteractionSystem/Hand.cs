@@ -1,6 +1,8 @@
 // Stand-in for the SteamVR Interaction System's Hand: hovers the Interactable the host sets with
 // HostHover (OnHandHoverBegin, HandHoverUpdate each frame, OnHandHoverEnd by SendMessage) and reports
-// grab starts from grabPinchAction, which HostPinch presses. Nothing attaches objects.
+// grab starts and ends from grabPinchAction, which HostPinch presses; attached objects get
+// HandAttachedUpdate each frame and OnDetachedFromHand.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Valve.VR.InteractionSystem
@@ -19,6 +21,7 @@ namespace Valve.VR.InteractionSystem
         public Transform objectAttachmentPoint;
 
         Interactable hovering;
+        readonly List<GameObject> attached = new List<GameObject>();
 
         public void HostHover(GameObject obj)
         {
@@ -47,11 +50,30 @@ namespace Valve.VR.InteractionSystem
             return GrabTypes.None;
         }
 
+        public bool IsGrabEnding(GameObject attachedObject)
+        {
+            return attached.Contains(attachedObject) && grabPinchAction != null && grabPinchAction.GetStateUp(handType);
+        }
+
+        public void AttachObject(GameObject objectToAttach, GrabTypes grabbedWithType)
+        {
+            if (!attached.Contains(objectToAttach)) attached.Add(objectToAttach);
+        }
+
+        public void DetachObject(GameObject objectToDetach)
+        {
+            if (attached.Remove(objectToDetach)) objectToDetach.SendMessage("OnDetachedFromHand", this, SendMessageOptions.DontRequireReceiver);
+        }
+
         void Update()
         {
             // A disabled or inactive interactable is no longer hovered (a destroyed one reads as null).
             if (hovering != null && !hovering.isActiveAndEnabled) SetHovering(null);
             if (hovering != null) hovering.SendMessage("HandHoverUpdate", this, SendMessageOptions.DontRequireReceiver);
+            foreach (GameObject obj in attached.ToArray())
+            {
+                if (obj != null) obj.SendMessage("HandAttachedUpdate", this, SendMessageOptions.DontRequireReceiver);
+            }
         }
 
         void OnDisable()
