@@ -12,6 +12,14 @@ using UnityEngine.UI;
 
 namespace Player
 {
+    /// <summary>A command that can't be carried out as typed.</summary>
+    public class CommandError : Exception
+    {
+        public CommandError(string message) : base(message)
+        {
+        }
+    }
+
     /// <summary>
     /// Plays the host's part: sets the start state, registers the scenes, runs frames of 1/60 s
     /// and turns typed commands into input for the scene.
@@ -129,16 +137,21 @@ namespace Player
             {
                 if (Run(a, rest)) Frame();
             }
-            catch (Exception e)
+            catch (CommandError e)
             {
                 print("Command failed: " + line + ": " + e.Message);
+            }
+            catch (Exception e)
+            {
+                // What a handler throws is logged, as Unity's event system does.
+                Debug.LogException(e);
             }
         }
 
         GameObject Target(string path)
         {
             var go = Find(path);
-            if (go == null) throw new ArgumentException("no object " + path);
+            if (go == null) throw new CommandError("no object " + path);
             return go;
         }
 

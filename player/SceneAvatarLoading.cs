@@ -28,7 +28,7 @@ namespace Player
     /// Stands in for the asset bundles that Unity's editor would build: an avatar bundle made from
     /// a VRM model file under another name (its clips become ExpressionInfo, its vowels LipSyncInfo,
     /// its forearms IKTwists, its root an EyeTrack), and a .trscene bundle whose one scene holds a
-    /// root object for each line of the file.
+    /// root object for each line of the file (see MakeSceneObject).
     /// </summary>
     public static class Bundles
     {
@@ -94,12 +94,31 @@ namespace Player
         public static void RegisterScene(string path)
         {
             if (!File.Exists(path)) return;
-            string[] names = File.ReadAllLines(path).Where(l => l.Trim().Length > 0).ToArray();
+            string[][] lines = File.ReadAllLines(path).Select(l => l.Split(' ', System.StringSplitOptions.RemoveEmptyEntries)).Where(l => l.Length > 0).ToArray();
             AssetBundle.Register(path, new AssetBundle(new Dictionary<string, Object>(), path));
             SceneManager.RegisterScene(path, () =>
             {
-                foreach (var name in names) new GameObject(name.Trim());
+                foreach (var line in lines) MakeSceneObject(line);
             });
+        }
+
+        /// <summary>A line "NAME [SCRIPT] [x=X y=Y z=Z] [FIELD=VALUE...]": an object, one game script on it, its position and float fields.</summary>
+        static void MakeSceneObject(string[] line)
+        {
+            var go = new GameObject(line[0]);
+            go.SetActive(false);
+            Component script = line.Length > 1 && !line[1].Contains("=") ? go.AddComponent(typeof(LoadAvatar).Assembly.GetType(line[1])) : null;
+            var position = Vector3.zero;
+            foreach (var pair in line.Skip(1).Where(w => w.Contains("=")).Select(w => w.Split('=')))
+            {
+                float value = float.Parse(pair[1], System.Globalization.CultureInfo.InvariantCulture);
+                if (pair[0] == "x") position.x = value;
+                else if (pair[0] == "y") position.y = value;
+                else if (pair[0] == "z") position.z = value;
+                else script.GetType().GetField(pair[0]).SetValue(script, value);
+            }
+            go.transform.position = position;
+            go.SetActive(true);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -50,6 +51,25 @@ namespace Player
             lightingPanel.sliders[1].onValueChanged.AddListener(control.SetSunPitch);
             lightingPanel.sliders[2].onValueChanged.AddListener(control.SetSunIntensity);
             lightingPanel.sliders[3].onValueChanged.AddListener(control.SetAmbientIntensity);
+
+            var display = Panel("Display");
+            var cubemap = MakeDropdown(display.transform, "Cubemap");
+            cubemap.AddOptions(new List<string> { "512", "1024", "2048" });
+            cubemap.onValueChanged.AddListener(cubemap.gameObject.AddComponent<CubemapDropDown>().OnChangeResolution);
+            MakeButton(display.transform, "360", "360").onClick.AddListener(Get<CameraToTexture>(camera.gameObject).Toggle360);
+            var resize = display.AddComponent<ResizeWindow>();
+            resize.width = MakeField(display.transform, "Width", "");
+            resize.height = MakeField(display.transform, "Height", "");
+            MakeButton(display.transform, "Resize", "Apply").onClick.AddListener(resize.ChangeResolution);
+            var limit = display.AddComponent<FramerateLimit>();
+            limit.limitToggle = MakeToggle(display.transform, "Limit", false);
+            limit.framerateInput = MakeField(display.transform, "Framerate", "60");
+            var positive = limit.framerateInput.gameObject.AddComponent<InputFieldPositive>();
+            limit.framerateInput.onEndEdit.AddListener(positive.Validate);
+            limit.framerateInput.onEndEdit.AddListener(_ => limit.SetFramerate());
+            limit.limitToggle.onValueChanged.AddListener(_ => limit.SetFramerate());
+            Label(display.transform, "FPS", "").gameObject.AddComponent<FPSDisplay>();
+            Go("Help", display.transform, typeof(Image), typeof(ButtonLink)).GetComponent<ButtonLink>().URL = "https://example.org/help";
         }
     }
 }
