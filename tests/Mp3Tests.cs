@@ -1,0 +1,30 @@
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class Mp3Tests
+    {
+        [Fact]
+        public void Mp3FileLoadsIntoBothSourcesAndMovesTheMouth()
+        {
+            using (var s = new Session())
+            {
+                s.Run("click Canvas/ConfigOn", "click Canvas/Config/Audio", "toggle Canvas/Audio/Source/FileToggle on");
+                s.Run("file " + Session.DataFile("tone.mp3"), "click Canvas/Audio/FilePanel/Load", "wait 0.1");
+                Assert.Contains("text=\"tone.mp3\"", s.Show("Canvas/Audio/FilePanel/FileName"));
+                Assert.Contains("clip=tone.mp3", s.Show("AudioAdvanced"));
+                // A 440 Hz tone, mono at 22050 Hz, in 10 MPEG-2 frames of 576 samples.
+                var clip = Host.Find("Audio").GetComponent<AudioSource>().clip;
+                Assert.Equal("tone.mp3", clip.name);
+                Assert.Equal(1, clip.channels);
+                Assert.Equal(22050, clip.frequency);
+                Assert.Equal(5760, clip.samples);
+                s.Run("click Canvas/Audio/Play", "wait 0.15");
+                Assert.Matches("Fcl_MTH_[AIUEO]=[1-9]", s.Show("AvatarContainer/avatar/Body"));
+                Assert.Equal("", s.Errors());
+            }
+        }
+    }
+}
