@@ -12,7 +12,13 @@ namespace Tests
             using (var s = new Session())
             {
                 s.Run("click Canvas/ConfigOn", "click Canvas/Config/Audio", "toggle Canvas/Audio/Source/FileToggle on");
-                s.Run("file " + Session.DataFile("tone.mp3"), "click Canvas/Audio/FilePanel/Load", "wait 0.1");
+                s.Run("file " + Session.DataFile("tone.mp3"), "click Canvas/Audio/FilePanel/Load");
+                // The decoding runs on a worker thread; frames go on until it is done.
+                for (int i = 0; i < 200 && s.Show("Canvas/Audio/FilePanel/FileName").Contains("Loading"); i++)
+                {
+                    System.Threading.Thread.Sleep(10);
+                    s.Run("wait 0.02");
+                }
                 Assert.Contains("text=\"tone.mp3\"", s.Show("Canvas/Audio/FilePanel/FileName"));
                 Assert.Contains("clip=tone.mp3", s.Show("AudioAdvanced"));
                 // A 440 Hz tone, mono at 22050 Hz, in 10 MPEG-2 frames of 576 samples.
