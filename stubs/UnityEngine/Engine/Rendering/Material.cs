@@ -22,6 +22,8 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) => floats[name] = value;
+
+        public float GetFloat(string name) => floats.TryGetValue(name, out float value) ? value : 0f;
     }
 
     public class Shader : Object
