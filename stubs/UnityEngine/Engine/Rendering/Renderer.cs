@@ -21,6 +21,8 @@ namespace UnityEngine
             }
         }
 
+        public Material sharedMaterial => m_Materials.Length > 0 ? m_Materials[0] : null;
+
         public Material[] materials
         {
             get
