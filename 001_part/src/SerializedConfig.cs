@@ -38,6 +38,9 @@ public static class SerializedConfig
 
         public BlinkInfo blinkInfo;
 
+        // Made in the expression editor; renderers are found again by rendererName.
+        public Tracking.Expression[] expressions = new Tracking.Expression[0];
+
         public ShortcutSerialized[] shortcuts = new ShortcutSerialized[0];
 
         // Arm length scale of the tracked hands, 1 for none.
