@@ -46,6 +46,7 @@ namespace Player
             Application.persistentDataPath = dataDir;
             Engine.ExecutionOrder[typeof(ConfigSaver)] = -200;
             Engine.ExecutionOrder[typeof(LoadAvatar)] = -100;
+            Engine.ExecutionOrder[typeof(EyeManagement)] = -50;
             Engine.ExecutionOrder[typeof(Valve.VR.SteamVR_TrackedObject)] = -30000;
             Engine.ExecutionOrder[typeof(Valve.VR.InteractionSystem.Hand)] = -29000;
             Engine.ExecutionOrder[typeof(Animator)] = 10000;
