@@ -3,13 +3,11 @@ using UnityEngine;
 /// <summary>
 /// Turns the eyes of an asset bundle avatar toward target after animation each frame. The eyes'
 /// local rotations at Start are their rest pose, looking along the avatar's forward; each frame
-/// starts from that rest pose and turns by at most maxAngle degrees.
+/// starts from that rest pose.
 /// </summary>
 public class EyeTrack : MonoBehaviour
 {
     public Transform target;
-
-    [Range(0f, 90f)] public float maxAngle = 30f;
 
     private Transform[] eyes;
     private Quaternion[] restRotations;
@@ -61,15 +59,7 @@ public class EyeTrack : MonoBehaviour
             Vector3 restDirection = parentRotation * restDirections[i];
             Vector3 toTarget = target.position - eye.position;
 
-            Quaternion turn = Quaternion.FromToRotation(restDirection, toTarget);
-            // A target far to the side or behind turns the eyes only as far as maxAngle.
-            float angle = Vector3.Angle(restDirection, toTarget);
-            if (angle > maxAngle)
-            {
-                turn = Quaternion.Slerp(Quaternion.identity, turn, maxAngle / angle);
-            }
-
-            eye.rotation = turn * parentRotation * restRotations[i];
+            eye.rotation = Quaternion.FromToRotation(restDirection, toTarget) * parentRotation * restRotations[i];
         }
     }
 }

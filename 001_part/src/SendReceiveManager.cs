@@ -49,9 +49,6 @@ public class SendReceiveManager : MonoBehaviour
     // Clip values received since the last /VMC/Ext/Blend/Apply.
     private readonly Dictionary<string, float> blends = new Dictionary<string, float>(StringComparer.OrdinalIgnoreCase);
 
-    public bool Sending => sending;
-    public bool Receiving => receiving;
-
     public bool IsBoneGroup(BoneGroup group)
     {
         return (boneGroups & group) == group;
