@@ -350,7 +350,7 @@ namespace Player
                 case Light x: return string.Format(Inv, "intensity={0}", x.intensity);
                 case AudioSource x: return "clip=" + (x.clip == null ? "none" : x.clip.name) + " isPlaying=" + x.isPlaying + string.Format(Inv, " time={0:F2}", x.time);
                 case Valve.VR.SteamVR_Overlay x: return string.Format(Inv, "enabled={0} scale={1} alpha={2} trackedIndex={3} picture={4}", x.enabled, x.scale, x.alpha, x.trackedIndex, x.texture is RenderTexture tex ? tex.blitSource?.name + string.Format(Inv, " scale ({0}, {1})", tex.blitScale.x, tex.blitScale.y) : "none");
-                case MeshRenderer x: return string.Format(Inv, "enabled={0} _Alpha={1}", x.enabled, x.sharedMaterial?.GetFloat("_Alpha"));
+                case MeshRenderer x: return string.Format(Inv, "enabled={0} _Alpha={1} material={2}", x.enabled, x.sharedMaterial?.GetFloat("_Alpha"), x.sharedMaterial?.name);
                 case Renderer x: return "enabled=" + x.enabled;
                 case Behaviour x: return "enabled=" + x.enabled;
                 default: return null;

@@ -4,9 +4,10 @@ using System.IO;
 namespace Player
 {
     /// <summary>
-    /// The start: `Player [--data DIR] [--mic NAME=WAV]... AVATAR`, each --mic a microphone that
-    /// hears the WAV file. Loads the main scene on the avatar, then reads one command a line from
-    /// standard input until `quit` goes through or the input ends.
+    /// The start: `Player [--data DIR] [--no-vr-rendering] [--mic NAME=WAV]... AVATAR`, each --mic a
+    /// microphone that hears the WAV file; --no-vr-rendering clears VRInitialize.VRRendering (OpenVR
+    /// then starts as an overlay). Loads the main scene on the avatar, then reads one command a line
+    /// from standard input until `quit` goes through or the input ends.
     /// </summary>
     public static class Program
     {
@@ -18,6 +19,7 @@ namespace Player
             {
                 if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
                 else if (args[i] == "--external-scene") LoadAvatar.isExternalScene = true;
+                else if (args[i] == "--no-vr-rendering") VRInitialize.VRRendering = false;
                 else if (args[i] == "--mic" && i + 1 < args.Length)
                 {
                     string[] mic = args[++i].Split('=', 2);
@@ -27,7 +29,7 @@ namespace Player
             }
             if (avatar == null)
             {
-                Console.Error.WriteLine("usage: Player [--data DIR] [--external-scene] [--mic NAME=WAV]... AVATAR");
+                Console.Error.WriteLine("usage: Player [--data DIR] [--external-scene] [--no-vr-rendering] [--mic NAME=WAV]... AVATAR");
                 return 2;
             }
             var host = new Host(data, Console.WriteLine);
