@@ -227,8 +227,9 @@ namespace Player
                     return true;
                 case "vrbutton":
                 {
+                    // N from 1, as a controller binding stores and shows it (ExpressionN).
                     var source = (Valve.VR.SteamVR_Input_Sources)Enum.Parse(typeof(Valve.VR.SteamVR_Input_Sources), a[1], true);
-                    Valve.VR.SteamVR_Input.SimulatePress(source, ShortcutManager.instance.actions[int.Parse(a[2], Inv)]);
+                    Valve.VR.SteamVR_Input.SimulatePress(source, ShortcutManager.instance.actions[int.Parse(a[2], Inv) - 1]);
                     return true;
                 }
                 case "hover":
