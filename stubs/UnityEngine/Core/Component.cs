@@ -115,21 +115,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine == null) return;
-            routine.done = true;
-            coroutines.Remove(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in coroutines.ToArray())
-            {
-                if (co.Root == routine) StopCoroutine(co);
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var co in coroutines) co.done = true;

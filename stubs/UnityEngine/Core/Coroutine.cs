@@ -61,7 +61,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal readonly IEnumerator Root;
         internal bool done;
         object waitingFor;
         float resumeAt;
@@ -69,7 +68,6 @@ namespace UnityEngine
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Root = routine;
             stack.Push(routine);
         }
 

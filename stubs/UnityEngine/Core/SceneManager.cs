@@ -11,17 +11,10 @@ namespace UnityEngine.SceneManagement
         Additive = 1
     }
 
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
-    }
-
     public static class SceneManager
     {
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly List<KeyValuePair<string, LoadSceneMode>> pending = new List<KeyValuePair<string, LoadSceneMode>>();
-        static string active;
 
         /// <summary>Host: registers the code that builds a scene under its name (or asset-bundle path).</summary>
         public static void RegisterScene(string name, Action build)
@@ -39,11 +32,6 @@ namespace UnityEngine.SceneManagement
             pending.Add(new KeyValuePair<string, LoadSceneMode>(sceneName, mode));
         }
 
-        public static Scene GetActiveScene()
-        {
-            return new Scene { name = active };
-        }
-
         /// <summary>Loads a scene at once (the host's first scene).</summary>
         public static void HostLoadNow(string sceneName, LoadSceneMode mode)
         {
@@ -56,7 +44,6 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single)
             {
                 Internal.Engine.UnloadScene();
-                active = sceneName;
             }
             build();
         }
