@@ -68,11 +68,16 @@ namespace UnityEngine.Internal
             return ExecutionOrder.TryGetValue(b.GetType(), out o) ? o : 0;
         }
 
+        // In execution order; scene order among equals.
+        static List<Behaviour> Sorted(IEnumerable<Behaviour> behaviours)
+        {
+            return behaviours.Select((b, i) => new { b, i }).OrderBy(x => Order(x.b)).ThenBy(x => x.i).Select(x => x.b).ToList();
+        }
+
         /// <summary>Behaviours of a subtree, active ones only unless includeInactive, in execution order.</summary>
         internal static List<Behaviour> BehavioursIn(GameObject go, bool includeInactive)
         {
-            var list = go.GetComponentsInChildren<Behaviour>(includeInactive).ToList();
-            return list.Select((b, i) => new { b, i }).OrderBy(x => Order(x.b)).ThenBy(x => x.i).Select(x => x.b).ToList();
+            return Sorted(go.GetComponentsInChildren<Behaviour>(includeInactive));
         }
 
         internal static void Activate(GameObject go)
@@ -219,7 +224,7 @@ namespace UnityEngine.Internal
             foreach (var r in list) r.activeSelfField = true;
             var all = new List<Behaviour>();
             foreach (var r in list) all.AddRange(r.GetComponentsInChildren<Behaviour>(false));
-            foreach (var b in all.Select((b, i) => new { b, i }).OrderBy(x => Order(x.b)).ThenBy(x => x.i).Select(x => x.b))
+            foreach (var b in Sorted(all))
             {
                 if (b.gameObject.activeInHierarchy) Wake(b);
             }
@@ -258,7 +263,7 @@ namespace UnityEngine.Internal
             {
                 if (r.activeSelf) all.AddRange(r.GetComponentsInChildren<Behaviour>(false));
             }
-            return all.Select((b, i) => new { b, i }).OrderBy(x => Order(x.b)).ThenBy(x => x.i).Select(x => x.b).ToList();
+            return Sorted(all);
         }
 
         /// <summary>Calls the [RuntimeInitializeOnLoadMethod] static methods of an assembly.</summary>
