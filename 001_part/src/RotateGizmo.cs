@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -21,44 +20,19 @@ public class RotateGizmo : MonoBehaviour, IDragHandler
     /// </summary>
     public float rate = 0.005f;
 
-    /// <summary>
-    /// Finger bones of one hand in gesture order: thumb to little finger, proximal to distal.
-    /// </summary>
-    private static readonly HumanBodyBones[] leftFingerBones =
-    {
-        HumanBodyBones.LeftThumbProximal, HumanBodyBones.LeftThumbIntermediate, HumanBodyBones.LeftThumbDistal,
-        HumanBodyBones.LeftIndexProximal, HumanBodyBones.LeftIndexIntermediate, HumanBodyBones.LeftIndexDistal,
-        HumanBodyBones.LeftMiddleProximal, HumanBodyBones.LeftMiddleIntermediate, HumanBodyBones.LeftMiddleDistal,
-        HumanBodyBones.LeftRingProximal, HumanBodyBones.LeftRingIntermediate, HumanBodyBones.LeftRingDistal,
-        HumanBodyBones.LeftLittleProximal, HumanBodyBones.LeftLittleIntermediate, HumanBodyBones.LeftLittleDistal
-    };
-
-    private static readonly HumanBodyBones[] rightFingerBones =
-    {
-        HumanBodyBones.RightThumbProximal, HumanBodyBones.RightThumbIntermediate, HumanBodyBones.RightThumbDistal,
-        HumanBodyBones.RightIndexProximal, HumanBodyBones.RightIndexIntermediate, HumanBodyBones.RightIndexDistal,
-        HumanBodyBones.RightMiddleProximal, HumanBodyBones.RightMiddleIntermediate, HumanBodyBones.RightMiddleDistal,
-        HumanBodyBones.RightRingProximal, HumanBodyBones.RightRingIntermediate, HumanBodyBones.RightRingDistal,
-        HumanBodyBones.RightLittleProximal, HumanBodyBones.RightLittleIntermediate, HumanBodyBones.RightLittleDistal
-    };
-
     private HandPoseManager handPoseManager;
     private GestureEdit gestureEdit;
 
     /// <summary>
     /// Index of this joint's muscle in Gesture.muscles: four per finger, in the order 1 Stretched,
-    /// Spread, 2 Stretched, 3 Stretched. -1 for a bone that is not a finger joint.
+    /// Spread, 2 Stretched, 3 Stretched. The left hand's finger bones run thumb to little finger,
+    /// proximal to distal, in HumanBodyBones.
     /// </summary>
-    public int GestureMuscle
+    private int GestureMuscle
     {
         get
         {
-            int joint = Array.IndexOf(leftFingerBones, bodyBone);
-            if (joint == -1)
-                joint = Array.IndexOf(rightFingerBones, bodyBone);
-            if (joint == -1)
-                return -1;
-
+            int joint = bodyBone - HumanBodyBones.LeftThumbProximal;
             int finger = joint / 3;
             int phalanx = joint % 3;
             if (phalanx == 0)
@@ -98,8 +72,6 @@ public class RotateGizmo : MonoBehaviour, IDragHandler
             gestureEdit = FindObjectOfType<GestureEdit>();
 
         int muscle = GestureMuscle;
-        if (gestureEdit == null || muscle == -1)
-            return;
 
         float amount = dof == 1 ? eventData.delta.x : eventData.delta.y;
         float value = Mathf.Clamp(gestureEdit.GetGestureMuscle(muscle) + amount * rate, -1f, 1f);
