@@ -170,8 +170,8 @@ namespace Player
             Label(prompt.transform, "Text", "Quit?");
             MakeButton(prompt.transform, "Quit", "Quit").onClick.AddListener(Get<QuitPrompt>(quit).QuitPressed);
 
-            BuildAvatarLoading();
             BuildSettings();
+            BuildAvatarLoading();
             BuildTracking();
             BuildExpressions();
             BuildEyes();

@@ -12,7 +12,8 @@ namespace Player
     {
         /// <summary>
         /// The avatar's own menu entries (scene bundle, title, quit), the debug object, and the
-        /// floor that an external scene replaces.
+        /// floor that an external scene replaces; built after the settings panels, so the Lighting
+        /// entry, which an external scene greys out too, is there.
         /// </summary>
         static partial void BuildAvatarLoading()
         {
@@ -20,7 +21,7 @@ namespace Player
             MakeButton(menu, "ReturnTitle", "Return to title").onClick.AddListener(loadAvatar.ReturnTitle);
             MakeButton(menu, "Quit", "Quit").onClick.AddListener(loadAvatar.Quit);
             Go("DebugTools", null, typeof(DebugTools));
-            loadAvatar.disableIfScene = new[] { Go("Floor", null), menu.Find("LoadScene").gameObject };
+            loadAvatar.disableIfScene = new[] { Go("Floor", null), menu.Find("LoadScene").gameObject, menu.Find("Lighting").gameObject };
         }
     }
 

@@ -19,7 +19,7 @@ namespace Player
         {
             var space = ConfigSaver.instance.sizeScaler;
             var size = space.gameObject.AddComponent<SizeManager>();
-            var fade = new Material(Shader.Find("Transparent"));
+            var fade = new Material(Shader.Find("Transparent")) { name = "Transparent" };
             var manager = TrackedManager.instance;
             manager.trackedPointPrefab = TrackedObject(prefabs, "TrackedPoint");
             manager.scaledPointPrefab = Prefab("ScaledPoint", typeof(CopyTransform));

@@ -91,6 +91,7 @@ namespace Tests
             {
                 s.Run("click Canvas/ConfigOn", "click Canvas/Config/ReturnTitle");
                 Assert.True(s.Host.AtTitle);
+                Assert.Equal("", s.Errors());
                 Assert.Null(LoadAvatar.avatarFilePath);
                 Assert.Null(LoadAvatar.avatarIk);
                 s.Run("open " + Session.DataFile("avatar.vrm"), "quit");

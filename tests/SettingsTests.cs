@@ -116,6 +116,9 @@ namespace Tests
             {
                 var s = new Session(data);
                 Assert.Contains("active=False position=(0.000, 0.000, 0.000) rotation=(50.000, 330.000", s.Show("Sun"));
+                // The Lighting entry is greyed out, so the switched-off sun's values are not saved.
+                s.Run(Menu, "click Canvas/Config/Lighting");
+                Assert.Contains("active=False", s.Show("Canvas/Lighting"));
                 s.Dispose();
                 Assert.Equal(90f, Saved(s).lightingInfo.sunYaw, 3);
             }

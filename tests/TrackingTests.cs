@@ -124,6 +124,8 @@ namespace Tests
                 s.Run("device 1 Controller C1 0.25 1.2 0.4", "hover Activable/LengthSlider left", "pinch left", "wait 0.1");
                 Assert.Contains("scale=(1.500", s.Show("TrackingSpace/LengthScaler"));
                 Assert.Contains("position=(0.375, 1.800, 0.600)", s.Show(Scaled + "LeftHand (scaled)/Model(Clone)"));
+                // The copy of the render model takes the transparent material, faded by the length.
+                Assert.Contains("_Alpha=0.25 material=Transparent", s.Show(Scaled + "LeftHand (scaled)/Model(Clone)/vr_controller_vive_1_5"));
                 Assert.Contains("\"lengthScale\":1.5", File.ReadAllText(Path.Combine(data, "config.dat")));
             }
             using (var s = new Session(data))

@@ -41,6 +41,11 @@ public class EyeManagement : MonoBehaviour
             default:
                 // Straight ahead of the head, so the eyes rest looking forward.
                 var avatar = LoadAvatar.avatarIk;
+                if (avatar == null)
+                {
+                    // ReturnTitle has cleared it; Startup replaces this scene next frame.
+                    break;
+                }
                 transform.position = avatar.references.head.position + avatar.transform.forward;
                 break;
         }

@@ -96,9 +96,9 @@ public class LoadAudio : MonoBehaviour
             task.Start();
             yield return new WaitUntil(() => task.IsCompleted);
 
-            // AudioClip.Create takes samples per channel, so data.Length here is the interleaved
-            // total.
-            clip = AudioClip.Create(Path.GetFileName(fileName), data.Length, waveProvider.WaveFormat.Channels, waveProvider.WaveFormat.SampleRate, false);
+            // AudioClip.Create takes samples per channel, so the interleaved total is divided by
+            // the channel count.
+            clip = AudioClip.Create(Path.GetFileName(fileName), data.Length / waveProvider.WaveFormat.Channels, waveProvider.WaveFormat.Channels, waveProvider.WaveFormat.SampleRate, false);
             clip.SetData(data, 0);
         }
 

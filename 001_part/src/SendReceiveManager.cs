@@ -37,9 +37,6 @@ public class SendReceiveManager : MonoBehaviour
 
     [SerializeField] private BoneGroup boneGroups = BoneGroup.Head | BoneGroup.UpperBody | BoneGroup.Fingers | BoneGroup.LowerBody | BoneGroup.Eyes;
 
-    private bool sending;
-    private bool receiving;
-
     private UdpClient sender, receiver;
     private IPEndPoint target;
     private Animator animator;
@@ -78,7 +75,6 @@ public class SendReceiveManager : MonoBehaviour
             target = new IPEndPoint(Dns.GetHostAddresses(sendAddress)[0], sendPort);
             sender = new UdpClient(target.AddressFamily);
         }
-        sending = toggle;
     }
 
     /// <summary>
@@ -92,7 +88,6 @@ public class SendReceiveManager : MonoBehaviour
         {
             receiver = new UdpClient(receivePort);
         }
-        receiving = toggle;
     }
 
     void Start()

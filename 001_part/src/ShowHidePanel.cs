@@ -6,16 +6,6 @@ using UnityEngine;
 /// </summary>
 public class ShowHidePanel : MonoBehaviour
 {
-    public void Show()
-    {
-        gameObject.SetActive(true);
-    }
-
-    public void Hide()
-    {
-        gameObject.SetActive(false);
-    }
-
     /// <summary>
     /// Opens a closed panel and closes an open one.
     /// </summary>

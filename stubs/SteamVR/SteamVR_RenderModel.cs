@@ -69,7 +69,8 @@ namespace Valve.VR
                 return;
             }
             var model = new GameObject(wanted);
-            model.AddComponent<MeshRenderer>();
+            // A real render model comes with its material.
+            model.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard")) { name = wanted };
             model.transform.SetParent(transform, false);
             model.transform.localPosition = Vector3.zero;
             model.transform.localRotation = Quaternion.identity;
