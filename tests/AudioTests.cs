@@ -29,13 +29,16 @@ namespace Tests
         public void Dispose() => Microphone.HostReset();
 
         [Fact]
-        public void LoadsOggShowsErrorForBadFileAndIgnoresCancel()
+        public void LoadsOggAndUpperCaseWavShowsErrorForBadFileAndIgnoresCancel()
         {
-            string bad = Path.Combine(Session.NewFolder(), "bad.wav");
+            string bad = Path.Combine(Session.NewFolder(), "bad.wav"), upper = Path.Combine(Session.NewFolder(), "TONE.WAV");
             File.WriteAllText(bad, "not a sound");
+            File.Copy(Wav(850, 0.5), upper);
             using (var s = new Session())
             {
                 s.Run(OpenFileMode);
+                s.Run("file " + upper, "click Canvas/Audio/FilePanel/Load", "wait 0.1");
+                Assert.Contains("text=\"TONE.WAV\"", s.Show(Name));
                 s.Run("file " + Session.DataFile("tone.ogg"), "click Canvas/Audio/FilePanel/Load", "wait 0.1");
                 Assert.Contains("text=\"tone.ogg\"", s.Show(Name));
                 Assert.Contains("clip=tone.ogg", s.Show("Audio"));
@@ -55,10 +58,15 @@ namespace Tests
                 s.Run("file " + Wav(850, 2), "click Canvas/Audio/FilePanel/Load", "input Canvas/Audio/Delay 0.3", "click Canvas/Audio/Play", "wait 0.2");
                 Assert.Contains("isPlaying=False", s.Show("Audio"));
                 Assert.Contains("isPlaying=True", s.Show("AudioAdvanced"));
+                // Paused and resumed, the delay goes on from what was left of it.
+                s.Run("click Canvas/Audio/Play", "click Canvas/Audio/Play", "wait 0.15");
+                Assert.Contains("isPlaying=True", s.Show("Audio"));
                 s.Run("wait 0.2");
                 Assert.Contains("isPlaying=True", s.Show("Audio"));
                 s.Run("click Canvas/Audio/Play");
                 Assert.Matches("isPlaying=False time=0\\.[1-9]", s.Show("AudioAdvanced"));
+                s.Run("click Canvas/Audio/Play");
+                Assert.Contains("isPlaying=True", s.Show("Audio"));
                 s.Run("click Canvas/Audio/Stop", "input Canvas/Audio/Delay -2", "click Canvas/Audio/Play");
                 Assert.Contains("isPlaying=True", s.Show("Audio"));
                 s.Run("click Canvas/Audio/Stop");

@@ -61,6 +61,9 @@ namespace Tests
                 Assert.Equal(BlendShapeKey.CreateUnknown("A"), lipSync.visemeKeys[10]);
                 proxy.SetValue(BlendShapeKey.CreateUnknown("Smile"), 1);
                 Assert.Contains("Fcl_ALL_Joy=100", s.Show("AvatarContainer/model/Body"));
+                // The bundle is freed, so the same avatar loads again after a return to the title.
+                s.Run("click Canvas/ConfigOn", "click Canvas/Config/ReturnTitle", "open " + bundle, "wait 0.1");
+                Assert.NotNull(Host.Find("AvatarContainer/model"));
             }
         }
 
@@ -114,6 +117,8 @@ namespace Tests
                 s.Run("file " + scene, "click Canvas/Config/LoadScene");
                 Assert.NotNull(Host.Find("Stage"));
                 Assert.NotNull(Host.Find("AvatarContainer/avatar"));
+                s.Run("file " + scene, "click Canvas/Config/LoadScene");
+                Assert.NotNull(Host.Find("Stage#2"));
             }
         }
 

@@ -42,7 +42,7 @@ public class AudioPanel : MonoBehaviour
         else
         {
             fileToggle.isOn = true;
-            micToggle.onValueChanged.Invoke(false);
+            fileToggle.onValueChanged.Invoke(true);
         }
 
         sliders[0].value = lipsync.SmoothAmount;

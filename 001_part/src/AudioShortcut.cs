@@ -84,12 +84,14 @@ public class AudioShortcut : MonoBehaviour
 
     public void Play()
     {
+        // A paused playback keeps its time, and resumes with what is left of its delay.
+        bool resume = !audioSourceAdvanced.isPlaying && audioSourceAdvanced.time > 0;
         audioSourceAdvanced.Play();
         // With a delay, audioSource is started later from Update.
-        if (delay == 0)
+        if (delay == 0 || resume && currentDelay <= 0)
         {
             audioSource.Play();
-        } else
+        } else if (!resume)
         {
             currentDelay = delay;
         }

@@ -151,9 +151,10 @@ public class Calibrator : MonoBehaviour
     {
         var reference = FindReference(referenceType);
 
-        // Re-enables the marker in case DisableReference hid it; the type stays in
-        // disabledReferences, so a later DisableReference for it does nothing.
+        // Re-enables the marker in case DisableReference hid it; the type leaves
+        // disabledReferences, so a later DisableReference hides it again.
         reference.gameObject.SetActive(true);
+        disabledReferences.Remove(referenceType);
 
         // An index of -1 clears the fixed choice and the marker goes back to matching by nearness.
         if (index == -1)

@@ -40,11 +40,16 @@ public class ColorComponent : MonoBehaviour
             value2 = int.Parse(value);
         }
 
-        // Values above 255 are clamped; int.Parse throws on text that is not a number.
+        // Values are clamped to 0..255; int.Parse throws on text that is not a number.
         if (value2 > 255)
         {
             value2 = 255;
             field.text = "255";
+        }
+        else if (value2 < 0)
+        {
+            value2 = 0;
+            field.text = "0";
         }
 
         slider.value = value2;

@@ -22,6 +22,11 @@ public class CopyTransform : MonoBehaviour
             UpdateModel(rm, true);
     }
 
+    private void OnDestroy()
+    {
+        SteamVR_Events.RenderModelLoaded.RemoveListener(UpdateModel);
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -121,8 +121,8 @@ public class ExpressionEdit : MonoBehaviour
         Tracking.Expression exp = new Tracking.Expression();
         exp.name = nameField.text;
         exp.key = key;
-        // Throws on text that is not a number; the format is en-US, so a dot is the decimal mark.
-        exp.time = float.Parse(timeField.text, enCulture);
+        // Text that is not a number gives 0; the format is en-US, so a dot is the decimal mark.
+        float.TryParse(timeField.text, NumberStyles.Float | NumberStyles.AllowThousands, enCulture, out exp.time);
 
         SkinnedMeshRenderer smr = null;
         float[] morphArray = null;

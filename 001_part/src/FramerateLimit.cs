@@ -24,8 +24,8 @@ public class FramerateLimit : MonoBehaviour
     /** <summary> Called when the toggle changes </summary> */
     public void SetFramerate()
     {
-        // int.Parse throws on empty or non-numeric text, so an empty field with the toggle on
-        // makes this call fail.
-        FramerateManager.SetFramerate(limitToggle.isOn, int.Parse(framerateInput.text));
+        // The text is read only for a limit: int.Parse throws on empty or non-numeric text, so an
+        // empty field with the toggle on makes this call fail.
+        FramerateManager.SetFramerate(limitToggle.isOn, limitToggle.isOn ? int.Parse(framerateInput.text) : -1);
     }
 }

@@ -32,7 +32,7 @@ public class LoadAudio : MonoBehaviour
         {
             // WAV and OGG load through WWW; anything else, meaning MP3 from the filter, is decoded
             // with NAudio.
-            if (file.EndsWith("wav") || file.EndsWith("ogg"))
+            if (file.EndsWith("wav", StringComparison.OrdinalIgnoreCase) || file.EndsWith("ogg", StringComparison.OrdinalIgnoreCase))
             {
                 StartCoroutine(LoadingAudioWWW(file));
             }
@@ -72,6 +72,7 @@ public class LoadAudio : MonoBehaviour
         yield return www;
 
         var audioClip = www.GetAudioClip(false, false);
+        www.Dispose();
         audioClip.name = Path.GetFileName(fileName);
         CompleteLoading(audioClip);
     }

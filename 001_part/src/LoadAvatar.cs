@@ -214,6 +214,8 @@ public class LoadAvatar : MonoBehaviour
             var assetName = assetBundle.GetAllAssetNames();
             // Only the first asset name in the bundle is loaded as the avatar.
             var asset = assetBundle.LoadAsset<GameObject>(assetName[0]);
+            // The loaded asset stays; the file is freed so that the same avatar can be loaded again.
+            assetBundle.Unload(false);
 
             if (asset != null)
             {

@@ -219,11 +219,11 @@ public class MotionPanel : MonoBehaviour
     /** <summary> Restores the UI back to normal, regardless of whether recording or playing </summary> */
     private void StopButton()
     {
-        // Does not reset the recording flag or the stop button, so it is only meant for ending
-        // playback.
+        // Does not reset the recording flag, so it is only meant for ending playback.
         playing = false;
 
         recordButton.interactable = true;
+        stopButton.interactable = false;
         saveButton.interactable = true;
         loadButton.interactable = true;
     }

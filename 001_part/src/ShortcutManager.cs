@@ -437,7 +437,7 @@ public class ShortcutManager : MonoBehaviour
 
             public void Reset()
             {
-                currentId = 0;
+                currentId = -1;
                 currentList = 0;
             }
         }

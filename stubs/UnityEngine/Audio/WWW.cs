@@ -5,7 +5,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly string path;
         readonly byte[] bytes;
@@ -32,6 +32,11 @@ namespace UnityEngine
             var decoded = AudioFileDecoder.Decode(bytes, path);
             audioClip = decoded != null ? AudioClip.FromSamples(name, decoded.Samples, decoded.Channels, decoded.SampleRate) : AudioClip.Failed(name);
             return audioClip;
+        }
+
+        // The clip it made stays; the stand-in holds nothing native to free.
+        public void Dispose()
+        {
         }
 
         static string LocalPath(string url)

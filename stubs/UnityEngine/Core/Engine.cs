@@ -237,6 +237,7 @@ namespace UnityEngine.Internal
             pendingDestroy.Clear();
             ExecutionOrder.Clear();
             Time.Reset();
+            AssetBundle.HostReset();
         }
 
         /// <summary>Destroys every object as Unity does when the player quits (OnDisable, OnDestroy).</summary>

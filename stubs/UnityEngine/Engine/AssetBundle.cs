@@ -1,4 +1,5 @@
-// Stand-in for Unity's AssetBundle: LoadFromFile returns the bundle registered for the path, once.
+// Stand-in for Unity's AssetBundle: LoadFromFile returns the bundle registered for the path, while no
+// bundle of that file is loaded; Unload frees the file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,9 +9,11 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         static readonly Dictionary<string, AssetBundle> registry = new Dictionary<string, AssetBundle>();
+        // The files of the loaded bundles: as in Unity, a file stays loaded until its bundle is unloaded.
+        static readonly HashSet<string> loadedFiles = new HashSet<string>();
         readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         readonly string[] scenePaths;
-        bool loaded;
+        string file;
 
         // Not Unity API: a bundle of assets (path -> asset) and scenes.
         public AssetBundle(IDictionary<string, Object> assets, params string[] scenePaths)
@@ -37,15 +40,25 @@ namespace UnityEngine
                 Debug.LogError("Unable to open archive file: " + path);
                 return null;
             }
-            if (bundle.loaded)
+            if (!loadedFiles.Add(Path.GetFullPath(path)))
             {
                 Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
                 return null;
             }
-            bundle.loaded = true;
+            bundle.file = Path.GetFullPath(path);
             bundle.name = Path.GetFileName(path);
             return bundle;
         }
+
+        // The objects already loaded from the bundle are kept (the game unloads with false only).
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            if (file != null) loadedFiles.Remove(file);
+            file = null;
+        }
+
+        // Not Unity API: a new run of the player starts with no bundle loaded.
+        internal static void HostReset() => loadedFiles.Clear();
 
         public string[] GetAllAssetNames() => new List<string>(assets.Keys).ToArray();
 
@@ -55,7 +68,7 @@ namespace UnityEngine
         public T LoadAsset<T>(string name) where T : Object
         {
             if (name == null) throw new ArgumentNullException(nameof(name));
-            if (!loaded) return null;
+            if (file == null) return null;
             string key = name.ToLowerInvariant();
             foreach (var pair in assets)
             {
