@@ -40,12 +40,13 @@ namespace UnityEngine
                 Debug.LogError("Unable to open archive file: " + path);
                 return null;
             }
-            if (!loadedFiles.Add(Path.GetFullPath(path)))
+            string file = Path.GetFullPath(path);
+            if (!loadedFiles.Add(file))
             {
                 Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
                 return null;
             }
-            bundle.file = Path.GetFullPath(path);
+            bundle.file = file;
             bundle.name = Path.GetFileName(path);
             return bundle;
         }
@@ -53,7 +54,7 @@ namespace UnityEngine
         // The objects already loaded from the bundle are kept (the game unloads with false only).
         public void Unload(bool unloadAllLoadedObjects)
         {
-            if (file != null) loadedFiles.Remove(file);
+            loadedFiles.Remove(file);
             file = null;
         }
 
